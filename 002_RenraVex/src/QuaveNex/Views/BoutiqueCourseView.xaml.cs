@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+
+namespace QuaveNex.Views
+{
+    /// <summary>
+    /// BoutiqueCourseView.xaml 的交互逻辑
+    /// </summary>
+    public partial class BoutiqueCourseView : UserControl
+    {
+        /// <summary>
+        /// Caliburn.Micro finds this view by name, so keep the class name matching its view model.
+        /// </summary>
+        public BoutiqueCourseView()
+        {
+            // Loads the XAML content; named elements exist only after this call.
+            InitializeComponent();
+        }
+    }
+}

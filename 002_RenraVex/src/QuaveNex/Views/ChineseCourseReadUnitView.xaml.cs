@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+
+namespace QuaveNex.Views
+{
+    /// <summary>
+    /// ChineseCourseReadUnitView.xaml 的交互逻辑
+    /// </summary>
+    public partial class ChineseCourseReadUnitView : UserControl
+    {
+        /// <summary>
+        /// Caliburn.Micro matches this view to its view model by name; keep names aligned.
+        /// </summary>
+        public ChineseCourseReadUnitView()
+        {
+            // Loads the declared XAML content before the control is shown.
+            InitializeComponent();
+        }
+    }
+}

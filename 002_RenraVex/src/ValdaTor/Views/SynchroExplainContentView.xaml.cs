@@ -1,0 +1,20 @@
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using RalriRel;
+
+namespace ValdaTor.Views
+{
+    /// <summary>
+    /// SynchroExplainContentView.xaml 的交互逻辑
+    /// </summary>
+    public partial class SynchroExplainContentView : UserControl
+    {
+        /// <summary>
+        /// Loads the XAML layout; named elements are usable only after InitializeComponent.
+        /// </summary>
+        public SynchroExplainContentView()
+        {
+            InitializeComponent();
+        }
+    }
+}
