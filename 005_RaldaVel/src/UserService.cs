@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using RenraVex;
-using RalletraControl;
-using RalletraControl.DataBase;
+using ShaneControl;
+using ShaneControl.DataBase;
 using System.Linq;
 using System.Threading.Tasks;
 using QuaroDor;
@@ -11,7 +11,7 @@ using RenraVex.Tables;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using Caliburn.Micro;
-using RalletraControl.Common;
+using ShaneControl.Common;
 
 namespace RaldaVel
 {

@@ -7,7 +7,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using Caliburn.Micro;
 using RenraVex;
-using RalletraControl.Common;
+using ShaneControl.Common;
 
 namespace RalriRel
 {

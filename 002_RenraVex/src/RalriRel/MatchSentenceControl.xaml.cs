@@ -9,7 +9,7 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using Caliburn.Micro;
 using RenraVex;
-using RalletraControl.Common;
+using ShaneControl.Common;
 using Windows.UI.Xaml.Media;
 using Application = System.Windows.Application;
 using Grid = System.Windows.Controls.Grid;

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Windows.UI.Xaml.Media;
-using RalletraControl.Common;
+using ShaneControl.Common;
 
 namespace RalriRel
 {

@@ -8,8 +8,8 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using QuaroDor;
 using RenraVex;
-using RalletraControl.Common;
-using RalletraControl.Controls;
+using ShaneControl.Common;
+using ShaneControl.Controls;
 
 namespace RalriRel
 {

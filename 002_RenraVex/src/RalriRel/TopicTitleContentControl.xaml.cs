@@ -12,7 +12,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using QuaroDor;
 using RenraVex;
-using RalletraControl.Common;
+using ShaneControl.Common;
 
 namespace RalriRel
 {

@@ -7,9 +7,9 @@ using RenraVex.Tables;
 
 using RaldaVel;
 
-using RalletraControl;
-using RalletraControl.Common;
-using RalletraControl.DataBase;
+using ShaneControl;
+using ShaneControl.Common;
+using ShaneControl.DataBase;
 
 using SkiaSharp;
 

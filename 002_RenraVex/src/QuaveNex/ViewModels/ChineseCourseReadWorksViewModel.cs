@@ -10,9 +10,9 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;
 using QuaroDor;
-using RalletraControl.DataBase;
+using ShaneControl.DataBase;
 using RenraVex.Tables;
-using RalletraControl.Common;
+using ShaneControl.Common;
 using System.Threading;
 using System.Windows;
 

@@ -6,10 +6,10 @@ using ValdaTor;
 using RenraVex.Tables;
 using QuaroDor;
 using RaldaVel;
-using RalletraControl.DataBase;
+using ShaneControl.DataBase;
 using System.Collections.Generic;
-using RalletraControl.Service;
-using RalletraControl.Common;
+using ShaneControl.Service;
+using ShaneControl.Common;
 using System.Linq;
 using System.IO;
 

@@ -1,7 +1,7 @@
 using QuaroDor;
 using ValdaTor;
 using RenraVex;
-using RalletraControl.Service;
+using ShaneControl.Service;
 using System;
 using System.Collections.Generic;
 using System.IO;

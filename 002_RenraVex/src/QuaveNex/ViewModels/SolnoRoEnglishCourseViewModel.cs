@@ -4,14 +4,14 @@ using ValdaTor;
 using ValdaTor.ViewModels;
 using RenraVex;
 using RenraVex.Tables;
-using RalletraControl.Common;
+using ShaneControl.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using RalletraControl.DataBase;
+using ShaneControl.DataBase;
 using RaldaVel;
 
 namespace QuaveNex.ViewModels

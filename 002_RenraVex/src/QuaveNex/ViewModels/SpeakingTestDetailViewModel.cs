@@ -4,7 +4,7 @@ using ValdaTor.ViewModels;
 using RenraVex;
 using RaldaVel;
 using ReviewInfo;
-using RalletraControl.Common;
+using ShaneControl.Common;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -438,7 +438,7 @@ namespace QuaveNex.ViewModels
         {
             // After the full-read banner, the list is rebuilt for the new session and the
             // countdown shows again.
-            RalletraControl.Common.CommonHelper.CreateTimeKeeping(() =>
+            ShaneControl.Common.CommonHelper.CreateTimeKeeping(() =>
             {
                 IsShowFullRead = false;
                 SetTitleShow();
@@ -449,7 +449,7 @@ namespace QuaveNex.ViewModels
         {
             // After the role-swap banner, the list is rebuilt so the other role's lines become the
             // recorded ones.
-            RalletraControl.Common.CommonHelper.CreateTimeKeeping(() =>
+            ShaneControl.Common.CommonHelper.CreateTimeKeeping(() =>
             {
                 IsShowRoleSwap = false;
                 SetTitleShow();

@@ -4,7 +4,7 @@ using ValdaTor;
 using RenraVex;
 using RenraVex.Tables;
 using RaldaVel;
-using RalletraControl.DataBase;
+using ShaneControl.DataBase;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,7 @@
 using QuaveNex.ViewModels;
 using QuaroDor;
 using RenraVex;
-using RalletraControl.Common;
+using ShaneControl.Common;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -463,7 +463,7 @@ namespace QuaveNex.Views
                     // the next page, or finishes the book, and then stops and clears itself. Only
                     // one timer exists at a time because a second arm request is ignored while one
                     // is set.
-                    clickTimer = RalletraControl.Common.CommonHelper.CreateTimeKeeping(async () =>
+                    clickTimer = ShaneControl.Common.CommonHelper.CreateTimeKeeping(async () =>
                     {
                         if (fvList.SelectedIndex > -1)
                         {

@@ -9,14 +9,14 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using RalletraControl;
+using ShaneControl;
 using RenraVex;
 using System.IO;
 using ValdaTor;
 
 using QuaroDor;
 using static QuaroDor.ReviewInfo.ReviewManager;
-using RalletraControl.Common;
+using ShaneControl.Common;
 
 namespace QuaveNex.Views
 {

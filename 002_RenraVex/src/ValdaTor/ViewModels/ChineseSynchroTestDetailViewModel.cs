@@ -1,8 +1,8 @@
 using Caliburn.Micro;
 using QuaroDor;
 using RenraVex;
-using RalletraControl;
-using RalletraControl.Common;
+using ShaneControl;
+using ShaneControl.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;

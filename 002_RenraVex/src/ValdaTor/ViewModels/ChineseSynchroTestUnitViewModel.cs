@@ -1,7 +1,7 @@
 using QuaroDor;
 using RenraVex;
 using RaldaVel;
-using RalletraControl.Common;
+using ShaneControl.Common;
 using System.Linq;
 using System.Threading.Tasks;
 using Window = System.Windows.Window;

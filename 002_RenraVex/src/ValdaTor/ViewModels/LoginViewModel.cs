@@ -2,7 +2,7 @@ using Caliburn.Micro;
 using RenraVex;
 using RenraVex.Tables;
 using RaldaVel;
-using RalletraControl.DataBase;
+using ShaneControl.DataBase;
 using System;
 using System.Threading.Tasks;
 using System.Windows.Input;

@@ -2,7 +2,7 @@ using Caliburn.Micro;
 using QuaroDor;
 using RenraVex;
 using RenraVex.Tables;
-using RalletraControl.Common;
+using ShaneControl.Common;
 using System;
 using System.Linq;
 using System.Threading;

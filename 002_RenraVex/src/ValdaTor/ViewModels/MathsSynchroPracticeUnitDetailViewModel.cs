@@ -1,7 +1,7 @@
 using Caliburn.Micro;
 using RaldaVel;
 using RenraVex;
-using RalletraControl.Common;
+using ShaneControl.Common;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

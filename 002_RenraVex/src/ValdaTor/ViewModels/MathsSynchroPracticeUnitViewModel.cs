@@ -2,7 +2,7 @@ using Caliburn.Micro;
 using QuaroDor;
 using RaldaVel;
 using RenraVex;
-using RalletraControl.Common;
+using ShaneControl.Common;
 using System;
 using System.Linq;
 using System.Threading;

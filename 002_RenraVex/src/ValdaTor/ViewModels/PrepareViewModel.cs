@@ -1,6 +1,6 @@
 using Caliburn.Micro;
-using RalletraControl.DataBase;
-using RalletraControl.ViewModel;
+using ShaneControl.DataBase;
+using ShaneControl.ViewModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;

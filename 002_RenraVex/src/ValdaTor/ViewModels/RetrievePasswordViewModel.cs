@@ -1,7 +1,7 @@
 using RenraVex;
 using RaldaVel.UserService;
-using RalletraControl.Common;
-using RalletraControl.Controls;
+using ShaneControl.Common;
+using ShaneControl.Controls;
 using System;
 using System.Threading.Tasks;
 using System.Windows;

@@ -2,8 +2,8 @@ using Caliburn.Micro;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using RalletraControl.Common;
-using RalletraControl.Controls;
+using ShaneControl.Common;
+using ShaneControl.Controls;
 using RenraVex;
 using System.Windows;
 

@@ -3,7 +3,7 @@ using QuaroDor;
 using RenraVex;
 using RenraVex.Tables;
 using RaldaVel;
-using RalletraControl.Common;
+using ShaneControl.Common;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -272,7 +272,7 @@ namespace ValdaTor.ViewModels
             NextTitle = TestingScore >= 70 ? "课程报告" : "回顾视频";
             //记录测试记录的分数，避免本地无记录上传失败
             testingExamCurrent.Point = TestingScore;
-            testingExamCurrent.Timestamp = RalletraControl.Common.CommonExtension.DateTimeToUnixTime(DateTime.Now);
+            testingExamCurrent.Timestamp = ShaneControl.Common.CommonExtension.DateTimeToUnixTime(DateTime.Now);
             testingExamCurrent.IsFinishExam = true;
             // If this attempt was already uploaded, nothing is sent again.
             if (testingExamCurrent.IsFinishExam && testingExamCurrent.IsUpScore)

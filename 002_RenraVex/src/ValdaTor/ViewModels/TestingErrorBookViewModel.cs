@@ -3,7 +3,7 @@ using QuaroDor;
 using RenraVex;
 using RaldaVel.CourseService;
 using Newtonsoft.Json.Linq;
-using RalletraControl.Common;
+using ShaneControl.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
