@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using RenraVex.Constant.Enum;
-using RenraVex.Utility;
 
 namespace RenraVex
 {

@@ -630,7 +630,7 @@ namespace RalriRel
                 else
                 {
                     var data = await ReviewManager.ReviewDataResult(
-                                    ReviewInfo.ReviewType.答题录音,
+                                    QuaroDor.ReviewInfo.ReviewType.答题录音,
                                     AppConfigDataInfo.ReviewEngine,
                                     AppConfigDataInfo.UserId.ToString(),
                                     info.TopicAnswer,

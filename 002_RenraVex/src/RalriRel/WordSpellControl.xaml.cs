@@ -1,4 +1,3 @@
-using CSharpMath.SkiaSharp;
 using QuaroDor;
 using Newtonsoft.Json;
 using ShaneControl;

@@ -1,7 +1,6 @@
 using Caliburn.Micro;
 using QuaroDor;
 using RenraVex;
-using RaldaVelBaby;
 
 namespace RenraVex
 {

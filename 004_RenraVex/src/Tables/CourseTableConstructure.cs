@@ -1,4 +1,3 @@
-using RenraVex.Model;
 using SQLite;
 using System;
 

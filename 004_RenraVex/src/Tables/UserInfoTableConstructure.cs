@@ -1,4 +1,3 @@
-using RenraVex.Model;
 using SQLite;
 
 namespace RenraVex.Tables

@@ -11,7 +11,6 @@ using ShaneControl;
 using ShaneControl.Common;
 using ShaneControl.DataBase;
 
-using SkiaSharp;
 
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using ShaneControl;
 using ShaneControl.Common;
 using ShaneControl.DataBase;
 using ValdaTor.ViewModels;
-using SkiaSharp;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,11 +7,9 @@ using ShaneControl.DataBase;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using RenraVex.Common.ReturnMessageInfo;
 using RenraVex;
 using Caliburn.Micro;
 using RenraVex.Tables;
-using SolnoRoView.Views;
 using QuaroDor;
 
 namespace QuaveNex.ViewModels

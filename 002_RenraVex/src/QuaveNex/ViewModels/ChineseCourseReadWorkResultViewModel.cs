@@ -3,19 +3,13 @@ using QuaroDor;
 using ValdaTor;
 using ValdaTor.ViewModels;
 using RenraVex;
-using RenraVex.Common.ReturnMessageInfo;
 using RaldaVel;
-using SolnoRoView.Views;
 using ReviewInfo;
 using ShaneControl.Common;
-using SkiaSharp;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using CSharpMath.SkiaSharp;
 using ShaneControl.DataBase;
-using CSharpMath.Atom;
-using CSharpMath.Rendering.FrontEnd;
 
 namespace QuaveNex.ViewModels
 {

@@ -1,6 +1,6 @@
 using ValdaTor;
 using RenraVex;
-using RaldaVel.CourseService;
+using static RaldaVel.CourseService;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -4,7 +4,6 @@ using ValdaTor;
 using RenraVex;
 using RenraVex.Tables;
 using RaldaVel;
-using RaldaVel.Repository;
 using ShaneControl.Common;
 using ShaneControl.Common.Tools;
 using ShaneControl.DataBase;

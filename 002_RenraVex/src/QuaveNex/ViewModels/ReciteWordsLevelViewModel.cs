@@ -2,7 +2,6 @@ using Caliburn.Micro;
 using QuaroDor;
 using ValdaTor;
 using ValdaTor.ViewModels;
-using ValdaTor.ViewModels.Result;
 using RenraVex;
 using RenraVex.Tables;
 using RaldaVel;

@@ -7,7 +7,6 @@ using Caliburn.Micro;
 using QuaroDor;
 using ValdaTor;
 using RenraVex;
-using RaldaVelBaby;
 
 namespace QuaveNex.ViewModels
 {

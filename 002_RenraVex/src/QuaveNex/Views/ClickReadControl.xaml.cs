@@ -423,7 +423,7 @@ namespace QuaveNex.Views
             {
                 cS.IsStartRecord = false;
                 vm.LoadingOperate("计算分值中");
-                var res = await ReviewInfo.ReviewManager.ReviewDataResult(ReviewInfo.ReviewType.ZhEn, AppConfigDataInfo.ReviewEngine,
+                var res = await QuaroDor.ReviewInfo.ReviewManager.ReviewDataResult(QuaroDor.ReviewInfo.ReviewType.ZhEn, AppConfigDataInfo.ReviewEngine,
                     AppConfigDataInfo.UserId.ToString(), cS.SentenceEn, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, cS.RecordPath + ".wav"));
                 await vm.SaveContentInfo(res, cS.Recordkey);
                 vm.LoadingOperate("");

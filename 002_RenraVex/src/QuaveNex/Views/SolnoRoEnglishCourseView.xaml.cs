@@ -1,6 +1,5 @@
 using QuaveNex.ViewModels;
 
-using RenraVexBaby.Models;
 
 
 namespace QuaveNex.Views

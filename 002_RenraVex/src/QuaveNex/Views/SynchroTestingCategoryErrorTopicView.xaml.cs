@@ -2,7 +2,6 @@ using System.Windows.Controls.Primitives;
 
 using QuaveNex.ViewModels;
 
-using RenraVexBaby.Models;
 
 
 namespace QuaveNex.Views

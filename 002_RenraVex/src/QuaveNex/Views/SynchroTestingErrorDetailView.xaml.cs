@@ -2,7 +2,6 @@ using Caliburn.Micro;
 
 using QuaveNex.ViewModels;
 
-using RenraVexBaby.Models;
 
 
 namespace QuaveNex.Views

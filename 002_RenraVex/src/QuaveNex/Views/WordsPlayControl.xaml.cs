@@ -15,6 +15,7 @@ using System.IO;
 using ValdaTor;
 
 using QuaroDor;
+using QuaroDor.ReviewInfo;
 using static QuaroDor.ReviewInfo.ReviewManager;
 using ShaneControl.Common;
 

@@ -3,7 +3,6 @@ using QuaroDor;
 using RenraVex;
 using RenraVex.Tables;
 using RaldaVel;
-using RaldaVel.CommonServices;
 using Newtonsoft.Json.Linq;
 using ShaneControl.Common;
 using ShaneControl.DataBase;

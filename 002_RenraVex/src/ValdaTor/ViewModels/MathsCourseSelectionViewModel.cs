@@ -4,8 +4,6 @@ using ValdaTor.Views;
 using RenraVex;
 using RenraVex.Tables;
 using RaldaVel;
-using RaldaVel.BaseServices;
-using RaldaVel.System;
 using Newtonsoft.Json.Linq;
 using ShaneControl.Common;
 using ShaneControl.DataBase;

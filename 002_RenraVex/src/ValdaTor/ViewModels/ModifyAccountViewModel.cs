@@ -3,7 +3,7 @@ using QuaroDor;
 using RenraVex;
 using RenraVex.Tables;
 using RaldaVel;
-using RaldaVel.UserService;
+using static RaldaVel.UserService;
 using ShaneControl.Common;
 using ShaneControl.Controls;
 using ShaneControl.DataBase;

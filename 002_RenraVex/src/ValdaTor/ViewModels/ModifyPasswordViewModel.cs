@@ -2,7 +2,7 @@ using Caliburn.Micro;
 using QuaroDor;
 using RenraVex;
 using RaldaVel;
-using RaldaVel.UserService;
+using static RaldaVel.UserService;
 using ShaneControl.Common;
 using ShaneControl.Controls;
 using System;

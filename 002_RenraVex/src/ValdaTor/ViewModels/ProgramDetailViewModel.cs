@@ -5,7 +5,6 @@ using RenraVex.Enums;
 using RenraVex.Tables;
 using RaldaVel;
 using RaldaVel.Background;
-using SolnoRoView.Common;
 using ShaneControl.Common;
 using ShaneControl.DataBase;
 using ShaneControl.Models;

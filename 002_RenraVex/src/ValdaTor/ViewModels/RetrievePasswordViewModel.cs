@@ -1,5 +1,5 @@
 using RenraVex;
-using RaldaVel.UserService;
+using RaldaVel;
 using ShaneControl.Common;
 using ShaneControl.Controls;
 using System;

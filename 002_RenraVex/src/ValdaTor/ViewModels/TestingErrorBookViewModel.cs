@@ -1,7 +1,7 @@
 using Caliburn.Micro;
 using QuaroDor;
 using RenraVex;
-using RaldaVel.CourseService;
+using static RaldaVel.CourseService;
 using Newtonsoft.Json.Linq;
 using ShaneControl.Common;
 using System;

@@ -1,7 +1,6 @@
 using QuaroDor;
 using RenraVex;
 using RaldaVel;
-using RaldaVel.ApiService;
 using RalriRel;
 using ShaneControl.Common;
 using ShaneControl.Controls.Popups;
