@@ -82,8 +82,8 @@ namespace QuaroDor
         /// <summary>
         /// 按正则拆分（捕获组保留为独立项），去掉空项
         /// </summary>
-        public static IEnumerable<string> SplitString(this string text, string regex)
-            => string.IsNullOrEmpty(text) ? Enumerable.Empty<string>() : Regex.Split(text, regex).Where(s => s.Length > 0);
+        public static List<string> SplitString(this string text, string regex)
+            => string.IsNullOrEmpty(text) ? new List<string>() : Regex.Split(text, regex).Where(s => s.Length > 0).ToList();
 
         public static bool IsMatchString(this string text, string regex) => text != null && Regex.IsMatch(text, regex);
 
