@@ -25,7 +25,8 @@ namespace SpeechEngine
         {
             if (engine == IntPtr.Zero || (long)engine > created)
                 throw new ArgumentException("Unknown engine handle", nameof(engine));
-            var refText = JsonDocument.Parse(parameterJson).RootElement.GetProperty("RequestInfo").GetProperty("RefText").GetString() ?? "";
+            using var parameter = JsonDocument.Parse(parameterJson);
+            var refText = parameter.RootElement.GetProperty("RequestInfo").GetProperty("RefText").GetString() ?? "";
             var session = Guid.NewGuid().ToString("N");
             Encoding.ASCII.GetBytes(session, 0, Math.Min(session.Length, buf.Length), buf, 0);
 
