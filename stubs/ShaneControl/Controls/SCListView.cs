@@ -56,8 +56,8 @@ namespace ShaneControl.Controls
         // Scrolling down to the end asks for the next page, unless one is loading or all are loaded.
         private void OnScrollChanged(object sender, ScrollChangedEventArgs e)
         {
-            if (e.OriginalSource is ScrollViewer sv && e.VerticalChange > 0 && sv.VerticalOffset >= sv.ScrollableHeight - 1
-                && IsLoadingFinished && !IsAllLoaded)
+            if (e.OriginalSource is ScrollViewer sv && sv == GetTemplateChild("PART_ScrollViewer")
+                && e.VerticalChange > 0 && sv.VerticalOffset >= sv.ScrollableHeight - 1 && IsLoadingFinished && !IsAllLoaded)
             {
                 DataLoading?.Invoke(this, EventArgs.Empty);
             }
