@@ -7,7 +7,6 @@ using RenraVex.Tables;
 using RaldaVel;
 using ShaneControl.Common;
 using ShaneControl.DataBase;
-using ShaneControl.MVVM;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,6 @@ using RenraVex;
 using RaldaVel;
 using ShaneControl.Common;
 using ShaneControl.DataBase;
-using ShaneControl.MVVM;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -6,7 +6,6 @@ using RaldaVel;
 using Newtonsoft.Json.Linq;
 using ShaneControl.Common;
 using ShaneControl.DataBase;
-using ShaneControl.DataReaderWriter;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

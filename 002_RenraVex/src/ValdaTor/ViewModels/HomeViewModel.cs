@@ -5,7 +5,6 @@ using RenraVex;
 using RenraVex.Tables;
 using RaldaVel;
 using Newtonsoft.Json.Linq;
-using ShaneControl.BaseFileManger;
 using ShaneControl.DataBase;
 using System;
 using System.Collections.Generic;

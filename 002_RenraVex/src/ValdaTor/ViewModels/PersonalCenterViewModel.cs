@@ -6,7 +6,6 @@ using RaldaVel;
 using Microsoft.Win32;
 using ShaneControl.Common;
 using ShaneControl.DataBase;
-using ShaneControl.ViewModel;
 using System;
 using System.IO;
 using System.Linq;

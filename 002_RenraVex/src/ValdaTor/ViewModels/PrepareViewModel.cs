@@ -1,6 +1,5 @@
 using Caliburn.Micro;
 using ShaneControl.DataBase;
-using ShaneControl.ViewModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;

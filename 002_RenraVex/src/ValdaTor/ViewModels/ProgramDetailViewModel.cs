@@ -7,7 +7,6 @@ using RaldaVel;
 using RaldaVel.Background;
 using ShaneControl.Common;
 using ShaneControl.DataBase;
-using ShaneControl.Models;
 using ShaneControl.Service;
 using System;
 using System.Collections.Generic;
