@@ -428,7 +428,7 @@ namespace RenraVex
     /// <summary>
     /// 课程单元章节数据
     /// </summary>
-    public class CourseUnitChapterInfo
+    public class CourseUnitChapterInfo : Caliburn.Micro.PropertyChangedBase
     {
         /// <summary>
         /// 课程编号

@@ -347,6 +347,16 @@ namespace RenraVex
 		ChineseCourseReadRank,
 		#endregion
 
+		/// <summary>
+		/// 同步检测 - 错题分类
+		/// </summary>
+		SynchroTestingErrorCategory,
+
+		/// <summary>
+		/// 同步检测 - 错题详情
+		/// </summary>
+		SynchroTestingErrorDetail,
+
 	}
 
     /// <summary>

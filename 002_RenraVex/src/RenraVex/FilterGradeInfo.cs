@@ -5,7 +5,7 @@ namespace RenraVex
     /// <summary>
     /// Grade choice bound to the view; every property raises a change when it is set.
     /// </summary>
-    public class SyncLessonGradeInfo : PropertyChangedBase
+    public class FilterGradeInfo : PropertyChangedBase
     {
         private int gradeId;
         public int GradeId
