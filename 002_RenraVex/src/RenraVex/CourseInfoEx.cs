@@ -146,5 +146,12 @@ namespace RenraVex
             get => isAdd;
             set => Set(ref isAdd, value);
         }
+
+        private bool isEdit;
+        public bool IsEdit
+        {
+            get => isEdit;
+            set => Set(ref isEdit, value);
+        }
     }
 }

@@ -79,5 +79,13 @@ namespace RenraVex
             get => isCorrect;
             set => Set(ref isCorrect, value);
         }
+
+        private bool isResult;
+        [JsonProperty]
+        public bool IsResult
+        {
+            get => isResult;
+            set => Set(ref isResult, value);
+        }
     }
 }
