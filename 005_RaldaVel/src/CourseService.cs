@@ -1640,7 +1640,7 @@ namespace RaldaVel
                         // Chinese scoring (rType 1) goes to the host prefixed with "cn-" and
                         // English to the plain host. Every other rType value, including 0 and
                         // negatives, is treated as English.
-                        var value = await GetResponseStringByPost((rType == 1 ? "https://cn-" : "https://") + "edu.hivoice.cn:443/eval/mp3",
+                        var value = await GetResponseStringByPost(ServiceReqInfo.Host((rType == 1 ? "https://cn-" : "https://") + "edu.hivoice.cn:443/eval/mp3"),
                             new Dictionary<string, dynamic>
                             {
                                 ["text"] = content,

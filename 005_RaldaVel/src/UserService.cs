@@ -98,7 +98,7 @@ namespace RaldaVel
             {
                 // Types 2, 4 and 10 switch the path to the "vip" variant. The timestamp query
                 // parameter changes on every call so each request URL differs.
-                var url = $"http://pay.example/orders/wechat{(new[] { 2, 4, 10 }.Contains(type) ? "vip" : "")}{payWay}/{pId}/{uId}/{type}?t={DateTime.Now.DateTimeToUnixTime(false)}";
+                var url = ServiceReqInfo.Host($"http://pay.example/orders/wechat{(new[] { 2, 4, 10 }.Contains(type) ? "vip" : "")}{payWay}/{pId}/{uId}/{type}?t={DateTime.Now.DateTimeToUnixTime(false)}");
                 // Any failure in the request, parse or conversion is swallowed and the caller
                 // receives null, so callers must null-check.
                 var resObj = JObject.Parse(await GetResponseString(url));

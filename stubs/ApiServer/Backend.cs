@@ -1,0 +1,266 @@
+// Stand-in for the backend's DataRequest methods: accounts, SMS codes, tokens, VIP and orders (unpaid until a test
+// says otherwise), comments and test logs; every other Method is answered from data/methods/<Method>.json.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace ApiServer
+{
+    public class Backend
+    {
+        private readonly object gate = new object();
+        private readonly List<User> users;
+        private readonly Dictionary<string, string> smsCodes = new Dictionary<string, string>();
+        private readonly Dictionary<string, int> orders = new Dictionary<string, int>();
+        private readonly List<JObject> comments = new List<JObject>();
+        private readonly List<JObject> testLogs = new List<JObject>();
+        private readonly Random random = new Random();
+
+        public Backend(string dataDir)
+        {
+            DataDir = dataDir;
+            users = JsonConvert.DeserializeObject<List<User>>(File.ReadAllText(Path.Combine(dataDir, "users.json")));
+        }
+
+        public string DataDir { get; }
+
+        public string BaseUrl { get; set; }
+
+        public string SmsCode(string mobile) { lock (gate) return smsCodes.GetValueOrDefault(mobile); }
+
+        public void SetVip(int uid, long endTime) { lock (gate) users.First(u => u.Uid == uid).VipEnd = endTime; }
+
+        public void SetOrderPaid(string orderId) { lock (gate) orders[orderId] = 1; }
+
+        public void ExpireToken(int uid) { lock (gate) users.First(u => u.Uid == uid).Expired = true; }
+
+        public string UserToken(int uid) { lock (gate) return users.First(u => u.Uid == uid).Token; }
+
+        public IReadOnlyList<JObject> TestLogs { get { lock (gate) return testLogs.ToList(); } }
+
+        public string WithHost(string text) => text.Replace("{HOST}", BaseUrl);
+
+        public JObject Handle(JObject req)
+        {
+            lock (gate)
+            {
+                var method = (string)req["Method"];
+                var para = req["Params"] is JValue v && v.Type == JTokenType.String ? JObject.Parse(Crypto.Decrypt((string)v)) : (JObject)req["Params"] ?? new JObject();
+                var resp = new JObject { ["Code"] = "200", ["Msg"] = "", ["IsDecode"] = 0, ["Key"] = "", ["Token"] = "", ["Data"] = null };
+                var user = users.FirstOrDefault(u => u.Uid == (int?)req["UID"] && u.Token != null);
+                if (user != null && user.Token != (string)req["Token"])
+                    return Fail(resp, "50003", "登录已失效，请重新登录");
+                if (user?.Expired == true)
+                {
+                    NewSession(user);
+                    resp["Code"] = "50004";
+                    resp["Key"] = Crypto.Encrypt(user.Key);
+                    resp["Token"] = Crypto.Encrypt(user.Token);
+                }
+                switch (method)
+                {
+                    case "login":
+                        return Login(resp, para);
+                    case "customer_sendmsg":
+                        return SendSms(resp, para);
+                    case "customer_fastregister":
+                        return Register(resp, para);
+                    case "customer_logout":
+                        if (user != null) user.Token = null;
+                        return resp;
+                    case "customer_isvip":
+                        var vip = user != null && user.VipEnd > DateTimeOffset.Now.ToUnixTimeSeconds();
+                        resp["Data"] = new JObject { ["is_vip"] = vip ? 1 : 0, ["end_time"] = vip ? user.VipEnd : 0 };
+                        return resp;
+                    case "customer_getorderstatus":
+                        resp["Data"] = new JObject { ["order_id"] = para["order_id"], ["status"] = orders.GetValueOrDefault((string)para["order_id"] ?? "") };
+                        return resp;
+                    case "customer_getalipayorderinfo":
+                        var orderId = NewOrder();
+                        resp["Data"] = new JObject { ["order_id"] = orderId, ["request_string"] = $"{BaseUrl}orders/alipay/{orderId}" };
+                        return resp;
+                    case "customer_getststoken":
+                        if (user == null)
+                            return Fail(resp, "50003", "请先登录");
+                        resp["Data"] = new JObject { ["StatusCode"] = 200, ["AccessKeyId"] = "STS." + NewSecret(), ["AccessKeySecret"] = NewSecret(), ["SecurityToken"] = NewSecret(), ["Expiration"] = DateTime.UtcNow.AddHours(1).ToString("o") };
+                        return resp;
+                    case "customer_getuserstudylevel":
+                        var levels = (JArray)Seed("study_levels")["Data"];
+                        var level = levels.FirstOrDefault(l => (int)l["level"] == (user?.Level ?? -1));
+                        resp["Data"] = new JObject { ["user_level"] = level ?? new JObject { ["level"] = -1, ["name"] = "" }, ["level_list"] = (int?)para["list_flag"] == 1 ? levels : null };
+                        return resp;
+                    case "customer_setuserstudylevel":
+                        if (user != null) user.Level = (int)para["level"];
+                        return resp;
+                    case "comment_addcommentoss":
+                        return AddComment(resp, para, user);
+                    case "comment_commentlist":
+                        var found = comments.Where(c => (string)c["from_id"] == (string)para["from_id"] && (int)c["type_flag"] == (int)para["type_flag"]).Reverse().ToList();
+                        int index = (int?)para["PageIndex"] ?? 1, size = (int?)para["PageSize"] ?? 20;
+                        resp["PageIndex"] = index;
+                        resp["PageSize"] = size;
+                        resp["PageCount"] = (found.Count + size - 1) / size;
+                        resp["Data"] = new JArray(found.Skip((index - 1) * size).Take(size));
+                        return resp;
+                    case "text_read_setsyntestlog":
+                        return AddTestLogs(resp, para, user);
+                }
+                var file = Seed(method);
+                if (file == null)
+                    return Fail(resp, "40004", "没有找到数据");
+                resp.Merge(file);
+                if ((int)resp["IsDecode"] == 1)
+                    resp["Data"] = Crypto.Encrypt(resp["Data"].ToString(Formatting.None), user?.Key);
+                return resp;
+            }
+        }
+
+        public JObject CreateWeixinOrder(string path)
+        {
+            lock (gate)
+            {
+                var orderId = NewOrder();
+                return new JObject { ["Code"] = "200", ["Msg"] = "", ["Data"] = new JObject { ["order_id"] = orderId, ["pay_url"] = $"{BaseUrl}{path}?order_id={orderId}" } };
+            }
+        }
+
+        private JObject Login(JObject resp, JObject para)
+        {
+            var mobile = Plain(para["mobile"]);
+            User user;
+            if (!string.IsNullOrEmpty(mobile))
+            {
+                user = users.FirstOrDefault(u => u.Mobile == mobile);
+                if (user == null || smsCodes.GetValueOrDefault(mobile) != Plain(para["code"]))
+                    return Fail(resp, "50011", "验证码错误");
+                smsCodes.Remove(mobile);
+            }
+            else
+            {
+                var name = Plain(para["username"]);
+                user = users.FirstOrDefault(u => (u.UserName == name || u.Mobile == name) && u.Password == Plain(para["password"]));
+                if (user == null)
+                    return Fail(resp, "40001", "用户名或密码错误");
+            }
+            return LoggedIn(resp, user);
+        }
+
+        private JObject SendSms(JObject resp, JObject para)
+        {
+            var mobile = (string)para["mobile"];
+            var flag = (string)para["flag"];
+            smsCodes[mobile] = random.Next(100000, 1000000).ToString();
+            if ((flag == "login" || flag == "forget") && users.All(u => u.Mobile != mobile))
+                return Fail(resp, "50009", "该手机号尚未注册");
+            resp["Msg"] = "发送成功";
+            return resp;
+        }
+
+        private JObject Register(JObject resp, JObject para)
+        {
+            var mobile = (string)para["mobile"];
+            if (string.IsNullOrEmpty(mobile) || smsCodes.GetValueOrDefault(mobile) != (string)para["mobilecode"])
+                return Fail(resp, "50011", "验证码错误");
+            if (users.Any(u => u.Mobile == mobile))
+                return Fail(resp, "50010", "该手机号已注册");
+            smsCodes.Remove(mobile);
+            var user = new User { Uid = users.Max(u => u.Uid) + 1, UserName = mobile, Mobile = mobile, Password = (string)para["password"], Level = -1 };
+            users.Add(user);
+            return LoggedIn(resp, user);
+        }
+
+        private JObject LoggedIn(JObject resp, User user)
+        {
+            NewSession(user);
+            resp["Msg"] = "登录成功";
+            resp["Token"] = Crypto.Encrypt(user.Token);
+            resp["Data"] = new JObject
+            {
+                ["uid"] = user.Uid, ["username"] = user.UserName, ["mobile"] = user.Mobile, ["email"] = user.Email ?? "",
+                ["ispassword"] = string.IsNullOrEmpty(user.Password) ? "0" : "1", ["icon"] = "", ["key"] = Crypto.Encrypt(user.Key),
+            };
+            return resp;
+        }
+
+        private JObject AddComment(JObject resp, JObject para, User user)
+        {
+            if (user == null)
+                return Fail(resp, "50003", "请先登录");
+            var item = new JObject
+            {
+                ["comment_id"] = comments.Count + 1, ["uid"] = user.Uid, ["username"] = (string)para["username"] ?? user.UserName,
+                ["message"] = para["message"], ["location"] = para["location"], ["attachments"] = para["attachments"],
+                ["dateline"] = DateTimeOffset.Now.ToUnixTimeSeconds(), ["from_id"] = para["from_id"]?.ToString(), ["type_flag"] = para["type_flag"],
+            };
+            comments.Add(item);
+            resp["Data"] = item;
+            return resp;
+        }
+
+        // Each log is ranked against the earlier logs of the same unit: "info" is the share of them it beats.
+        private JObject AddTestLogs(JObject resp, JObject para, User user)
+        {
+            var results = new JArray();
+            foreach (JObject log in (JArray)para["log_list"])
+            {
+                var same = testLogs.Where(l => (string)l["top_unit_id"] == (string)log["top_unit_id"] && (string)l["book_id"] == (string)log["book_id"]).ToList();
+                var beaten = same.Count == 0 ? 100 : same.Count(l => (int)l["point"] < (int)log["point"]) * 100 / same.Count;
+                log["uid"] = user?.Uid ?? 0;
+                testLogs.Add(log);
+                results.Add(new JObject { ["sid"] = testLogs.Count.ToString(), ["info"] = beaten, ["username"] = user?.UserName });
+            }
+            resp["Data"] = results;
+            return resp;
+        }
+
+        private JObject Seed(string name)
+        {
+            var path = Path.Combine(DataDir, "methods", name + ".json");
+            return File.Exists(path) ? JObject.Parse(WithHost(File.ReadAllText(path))) : null;
+        }
+
+        private static JObject Fail(JObject resp, string code, string msg)
+        {
+            resp["Code"] = code;
+            resp["Msg"] = msg;
+            resp["Data"] = null;
+            return resp;
+        }
+
+        // Fields the client encrypts before sending; plain values pass through.
+        private static string Plain(JToken value) => value == null ? null : Crypto.TryDecrypt((string)value) ?? (string)value;
+
+        private void NewSession(User user)
+        {
+            user.Key = NewSecret().Substring(0, 16);
+            user.Token = NewSecret();
+            user.Expired = false;
+        }
+
+        private string NewOrder()
+        {
+            var id = DateTime.Now.ToString("yyyyMMddHHmmss") + random.Next(1000, 10000);
+            orders[id] = 0;
+            return id;
+        }
+
+        private static string NewSecret() => Guid.NewGuid().ToString("N");
+
+        private class User
+        {
+            [JsonProperty("uid")] public int Uid { get; set; }
+            [JsonProperty("username")] public string UserName { get; set; }
+            [JsonProperty("mobile")] public string Mobile { get; set; }
+            [JsonProperty("password")] public string Password { get; set; }
+            [JsonProperty("email")] public string Email { get; set; }
+            [JsonProperty("level")] public int Level { get; set; } = -1;
+            public long VipEnd { get; set; }
+            public string Key { get; set; }
+            public string Token { get; set; }
+            public bool Expired { get; set; }
+        }
+    }
+}
