@@ -1,5 +1,5 @@
-// Stand-in backend part: the protocol encryption shared with QuaroDor.Common (app secret for keys, tokens and
-// encrypted Params; the session key for Data sent with IsDecode 1).
+// Stand-in backend part: the protocol encryption QuaroDor.Common uses (AES-CBC, SHA256 key, MD5 IV, Base64): the app
+// secret for keys, tokens and encrypted Params; the session key (empty IV sign) for Data sent with IsDecode 1.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -8,8 +8,8 @@ namespace ApiServer
 {
     internal static class Crypto
     {
-        private const string AppPassword = "DATA_DECRYPT_PASSWORD_PLACEHOLDER";
-        private const string AppIvSign = "DATA_DECRYPT_IV_SIGN_PLACEHOLDER";
+        // The client type name (QuaroDor.AppType.AppWin) is the app secret.
+        private const string AppSecret = "AppWin";
 
         public static string Encrypt(string text, string password = null)
         {
@@ -33,8 +33,8 @@ namespace ApiServer
         private static Aes Create(string password)
         {
             var aes = Aes.Create();
-            aes.Key = MD5.HashData(Encoding.UTF8.GetBytes(password ?? AppPassword));
-            aes.IV = MD5.HashData(Encoding.UTF8.GetBytes(password == null ? AppIvSign : ""));
+            aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(password ?? AppSecret));
+            aes.IV = MD5.HashData(Encoding.UTF8.GetBytes(password == null ? AppSecret : ""));
             return aes;
         }
     }

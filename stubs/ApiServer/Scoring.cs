@@ -41,10 +41,10 @@ namespace ApiServer
             var total = Math.Round(0.5 * pronunciation + 0.25 * fluency + 0.25 * integrity, 1);
             var sentence = new JObject
             {
-                ["text"] = text, ["pronunciation"] = pronunciation, ["fluency"] = fluency, ["integrity"] = integrity, ["score"] = total,
-                ["words"] = new JArray(words.Select((w, i) => new JObject { ["text"] = w, ["score"] = wordScores[i] })),
+                ["Pronunciation"] = pronunciation, ["Fluency"] = fluency, ["Integrity"] = integrity,
+                ["WordList"] = new JArray(words.Select((w, i) => new JObject { ["Text"] = w, ["Score"] = wordScores[i] })),
             };
-            return new JObject { ["result"] = new JObject { ["score"] = total, ["sentences"] = new JArray(sentence) } };
+            return new JObject { ["ResultInfo"] = new JObject { ["Score"] = total, ["SentenceList"] = new JArray(sentence) } };
         }
 
         // Mono samples in -1..1 from a 16-bit PCM WAV or an MP3.
