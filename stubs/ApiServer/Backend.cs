@@ -35,11 +35,9 @@ namespace ApiServer
 
         public void SetOrderPaid(string orderId) { lock (gate) orders[orderId] = 1; }
 
-        public void ExpireToken(int uid) { lock (gate) users.First(u => u.Uid == uid).Expired = true; }
+        public void ExpireToken(int uid) { lock (gate) users.First(u => u.Uid == uid).Token = null; }
 
         public string UserToken(int uid) { lock (gate) return users.First(u => u.Uid == uid).Token; }
-
-        public IReadOnlyList<JObject> TestLogs { get { lock (gate) return testLogs.ToList(); } }
 
         public string WithHost(string text) => text.Replace("{HOST}", BaseUrl);
 
@@ -50,16 +48,6 @@ namespace ApiServer
                 var method = (string)req["Method"];
                 var para = req["Params"] is JValue v && v.Type == JTokenType.String ? JObject.Parse(Crypto.Decrypt((string)v)) : (JObject)req["Params"] ?? new JObject();
                 var resp = new JObject { ["Code"] = "200", ["Msg"] = "", ["IsDecode"] = 0, ["Key"] = "", ["Token"] = "", ["Data"] = null };
-                var user = users.FirstOrDefault(u => u.Uid == (int?)req["UID"] && u.Token != null);
-                if (user != null && user.Token != (string)req["Token"])
-                    return Fail(resp, "50003", "登录已失效，请重新登录");
-                if (user?.Expired == true)
-                {
-                    NewSession(user);
-                    resp["Code"] = "50004";
-                    resp["Key"] = Crypto.Encrypt(user.Key);
-                    resp["Token"] = Crypto.Encrypt(user.Token);
-                }
                 switch (method)
                 {
                     case "login":
@@ -68,8 +56,22 @@ namespace ApiServer
                         return SendSms(resp, para);
                     case "customer_fastregister":
                         return Register(resp, para);
+                }
+                var user = users.FirstOrDefault(u => u.Uid == (int?)req["UID"]);
+                if (user?.Token != null && user.Token != (string)req["Token"])
+                    return Fail(resp, "50003", "登录已失效，请重新登录");
+                // A session that expired (or was opened before this server started) is renewed with the answer.
+                if (user != null && user.Token == null)
+                {
+                    NewSession(user);
+                    resp["Code"] = "50004";
+                    resp["Key"] = Crypto.Encrypt(user.Key);
+                    resp["Token"] = Crypto.Encrypt(user.Token);
+                }
+                switch (method)
+                {
                     case "customer_logout":
-                        if (user != null) user.Token = null;
+                        if (user != null) user.Token = "";
                         return resp;
                     case "customer_isvip":
                         var vip = user != null && user.VipEnd > DateTimeOffset.Now.ToUnixTimeSeconds();
@@ -237,7 +239,6 @@ namespace ApiServer
         {
             user.Key = NewSecret().Substring(0, 16);
             user.Token = NewSecret();
-            user.Expired = false;
         }
 
         private string NewOrder()
@@ -260,7 +261,6 @@ namespace ApiServer
             public long VipEnd { get; set; }
             public string Key { get; set; }
             public string Token { get; set; }
-            public bool Expired { get; set; }
         }
     }
 }
