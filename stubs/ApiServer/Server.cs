@@ -29,9 +29,8 @@ namespace ApiServer
         {
             var server = new Server();
             server.Start(args.Length > 0 ? int.Parse(args[0]) : 0);
-            Console.WriteLine($"ApiServer listening on {server.BaseUrl} (Enter quits)");
-            Console.ReadLine();
-            server.Stop();
+            Console.WriteLine($"ApiServer listening on {server.BaseUrl} (Ctrl+C quits)");
+            System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
         }
 
         public void Start(int port)
