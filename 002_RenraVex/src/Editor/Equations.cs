@@ -122,7 +122,7 @@ namespace Editor
     {
         private static readonly Dictionary<string, string> latexNames = new Dictionary<string, string>
         {
-            ["−"] = "-", ["±"] = @"\pm", ["π"] = @"\pi", ["⩽"] = @"\le", ["⩾"] = @"\ge", ["×"] = @"\times", ["÷"] = @"\div", ["{"] = @"\{", ["}"] = @"\}"
+            ["−"] = "-", ["±"] = @"\pm", ["π"] = @"\pi", ["⩽"] = @"\leqslant", ["⩾"] = @"\geqslant", ["×"] = @"\times", ["÷"] = @"\div", ["{"] = @"\{", ["}"] = @"\}"
         };
 
         private readonly string text;
@@ -333,7 +333,7 @@ namespace Editor
 
         public override string ToLateX()
         {
-            return Join(Join(@"\left" + latex[(int)leftSign], Rows[0].ToLateX()), @"\right" + latex[(int)rightSign]);
+            return Join(Join(latex[(int)leftSign], Rows[0].ToLateX()), latex[(int)rightSign]);
         }
     }
 }
