@@ -122,7 +122,7 @@ namespace Editor
     {
         private static readonly Dictionary<string, string> latexNames = new Dictionary<string, string>
         {
-            ["−"] = "-", ["±"] = @"\pm", ["π"] = @"\pi", ["⩽"] = @"\leqslant", ["⩾"] = @"\geqslant", ["×"] = @"\times", ["÷"] = @"\div", ["{"] = @"\{", ["}"] = @"\}"
+            ["−"] = "-", ["±"] = @"\pm", ["π"] = @"\pi", ["⩽"] = @"\le", ["⩾"] = @"\ge", ["×"] = @"\times", ["÷"] = @"\div", ["{"] = @"\{", ["}"] = @"\}"
         };
 
         private readonly string text;
