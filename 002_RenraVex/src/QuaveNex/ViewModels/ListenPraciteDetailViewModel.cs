@@ -1,4 +1,5 @@
 using Caliburn.Micro;
+using QuaroDor;
 using RaldaVel;
 using RenraVex;
 using ShaneControl.Common;

@@ -970,7 +970,7 @@ namespace QuaveNex.ViewModels
             // Only types with positive weight can be drawn; with none left the draw may return
             // nothing.
             var typeList = RandomHelper.GetRandomList(wordTopic.ToList().Where(p => p.Weight > 0).ToList(), rNum);
-            return typeList?.Select(p => p.Parse(word, defaultRecPath, isErrorBook: IsReviewLevel));
+            return typeList?.Select(p => p.Parse(word, defaultRecPath, isReviewLevel: IsReviewLevel));
         }
 
         private IEnumerable<LevelWordTopicInfo> GetWordKnowMeaningTopicInfo(CourseWordsTable word, List<int> topTypeList = null, int num = 0)
@@ -990,7 +990,7 @@ namespace QuaveNex.ViewModels
                 rNum = 1;
             }
             var typeList = RandomHelper.GetRandomList(wordTopic.ToList().Where(p => p.Weight > 0).ToList(), rNum);
-            return typeList?.Select(p => p.Parse(word, defaultRecPath, dtWords, dtWsec, isErrorBook: IsReviewLevel));
+            return typeList?.Select(p => p.Parse(word, defaultRecPath, dtWords, dtWsec, isReviewLevel: IsReviewLevel));
         }
 
 
@@ -1005,7 +1005,7 @@ namespace QuaveNex.ViewModels
 
             var typeList = RandomHelper.GetRandomList(list, word.IsBlack == 1 ? 2 : 1);
 
-            return typeList?.Select(p => p.Parse(word, defaultRecPath, isErrorBook: IsReviewLevel));
+            return typeList?.Select(p => p.Parse(word, defaultRecPath, isReviewLevel: IsReviewLevel));
         }
 
         /// <summary>

@@ -238,7 +238,7 @@ namespace QuaveNex.ViewModels
         /// <returns></returns>
         private async Task LoadErrorCategoryList()
         {
-            var response = await DataHandle(() => CourseService.ServiceInstance.GetSynchroTestingErrorCategoryList());
+            var response = await DataHandle(() => CourseService.ServiceInstance.GetSynchroTestingErrorCategoryList(1));
             if (response.Data?.Count > 0)
             {
                 this.CategoryList = response.Data.Select(p =>

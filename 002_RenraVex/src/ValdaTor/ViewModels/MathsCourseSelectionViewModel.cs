@@ -1,6 +1,5 @@
 using Caliburn.Micro;
 using QuaroDor;
-using ValdaTor.Views;
 using RenraVex;
 using RenraVex.Tables;
 using RaldaVel;

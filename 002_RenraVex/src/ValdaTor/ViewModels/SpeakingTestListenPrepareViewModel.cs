@@ -558,7 +558,7 @@ namespace ValdaTor.ViewModels
             }
             else
             {
-                var resList = await CourseService.ServiceInstance.GetChapterSpeakingPrepareInfo(BookId, ChapterId);
+                var resList = (await CourseService.ServiceInstance.GetCourseSpeakingPrepareInfo(BookId, ChapterId))?.Data?.SentenceList;
                 if (resList?.Count > 0)
                     foreach (var item in resList)
                     {

@@ -432,7 +432,7 @@ namespace ValdaTor.ViewModels
             if (UnitList == null)
                 UnitList = new BindableCollection<CourseUnitInfoEx>();
             //获取课程是否可以跟读
-            var response = await DataHandle(() => CourseService.ServiceInstance.GetCourseSpeakingUnitInfoList(AppConfigDataInfo.CourseId), true);
+            var response = await DataHandle(() => CourseService.ServiceInstance.GetCourseSpeakingDynamicList(AppConfigDataInfo.CourseId), true);
             // When the request fails, TextList becomes null and no notice rotation starts.
             TextList = response?.Data?.DynamicList?.Select(p => $"{p}发布新作品啦,点击查看")?.ToBindableCollection();
             var unitCount = 0;
