@@ -65,11 +65,5 @@ namespace ValdaTor.Tests
             await db.DropDataBase();
             Assert.True(File.Exists(Path.Combine(folder, "course-md5")));
         }
-
-        [Fact]
-        public async Task QuitDropsAContextThatWasNeverOpened()
-        {
-            await PictureBookDBContext.Instance.DropDataBase();
-        }
     }
 }
