@@ -33,7 +33,7 @@ namespace RaldaVel
         /// <returns></returns>
         public async Task<string> GetContentInfo()
         {
-            var response = await GetResponseString(@"http://www.homepage.example/");
+            var response = await GetResponseString(ServiceReqInfo.Host(@"http://www.homepage.example/"));
             return null;
         }
 
@@ -114,7 +114,7 @@ namespace RaldaVel
                         // 返回200状态码即上传成功
                         if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
                         {
-                            return "http://"+server+ ".files.example/" + key;
+                            return ServiceReqInfo.Host("http://"+server+ ".files.example/" + key);
                         }
                     }
                     catch  (Exception e)
@@ -155,7 +155,7 @@ namespace RaldaVel
                             // 返回200状态码即上传成功
                             if (result.HttpStatusCode == System.Net.HttpStatusCode.OK)
                             {
-                                dataList.Add("http://" + server + ".files.example/" + keyValuePair.Key);
+                                dataList.Add(ServiceReqInfo.Host("http://" + server + ".files.example/" + keyValuePair.Key));
                             }
                             else
                             {

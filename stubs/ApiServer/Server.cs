@@ -77,7 +77,7 @@ namespace ApiServer
                 else if (path.StartsWith("orders/wechat"))
                     Send(ctx, 200, Backend.CreateWeixinOrder(path).ToString());
                 else
-                    SendFile(ctx, Path.Combine(Backend.DataDir, "files", path));
+                    SendFile(ctx, path);
             }
             catch (Exception e)
             {
@@ -94,9 +94,13 @@ namespace ApiServer
             return body.Split('&').Select(p => WebUtility.UrlDecode(p.Substring(p.IndexOf('=') + 1))).First(v => v.TrimStart().StartsWith("{"));
         }
 
-        private void SendFile(HttpListenerContext ctx, string file)
+        // Seed files first, then the objects the OSS stand-in stored (VALDATOR_OSS_DIR/<bucket>/<key>), under their key.
+        private void SendFile(HttpListenerContext ctx, string path)
         {
-            if (!File.Exists(file))
+            var oss = Environment.GetEnvironmentVariable("VALDATOR_OSS_DIR");
+            var file = new[] { Path.Combine(Backend.DataDir, "files") }.Concat(Directory.Exists(oss) ? Directory.GetDirectories(oss) : Array.Empty<string>())
+                .Select(d => Path.Combine(d, path)).FirstOrDefault(File.Exists);
+            if (file == null)
             {
                 Send(ctx, 404, "not found");
                 return;

@@ -119,15 +119,16 @@ namespace ValdaTor.Tests
         public async Task Files_UploadToOssAndDownloadWithProgress()
         {
             await api.Login();
-            var url = await FileService.ServiceInstance.FileUpload(1, "data/avatar/1_avatar_big.jpg", new MemoryStream(new byte[] { 1, 2, 3 }));
-            Assert.EndsWith("/data/avatar/1_avatar_big.jpg", url);
-            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(api.Dir, "oss", "picbucket", "data", "avatar", "1_avatar_big.jpg")));
+            var bytes = Enumerable.Range(0, 100000).Select(i => (byte)i).ToArray();
+            var url = await FileService.ServiceInstance.FileUpload(1, "data/avatar/1_avatar_big.jpg", new MemoryStream(bytes));
+            Assert.Equal(api.Server.BaseUrl + "data/avatar/1_avatar_big.jpg", url);
+            Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(api.Dir, "oss", "picbucket", "data", "avatar", "1_avatar_big.jpg")));
 
             var percents = new List<double>();
             var dir = Path.Combine(api.Dir, "down");
-            await FileService.ServiceInstance.DownloadFile(api.Server.BaseUrl + "audio/hello.wav", "hello", dir, (s, e) => percents.Add(e.ProgressPercentage));
+            await FileService.ServiceInstance.DownloadFile(url, "avatar", dir, (s, e) => percents.Add(e.ProgressPercentage));
             Assert.Equal(100, percents.Last());
-            Assert.Equal(File.ReadAllBytes(Path.Combine(api.Server.Backend.DataDir, "files", "audio", "hello.wav")), File.ReadAllBytes(Path.Combine(dir, "hello")));
+            Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(dir, "avatar")));
         }
 
         [Fact]
