@@ -9,7 +9,6 @@ using RaldaVel;
 using RenraVex;
 using RenraVex.Tables;
 using ShaneControl.DataBase;
-using ShaneControl.Service;
 using Xunit;
 
 namespace ValdaTor.Tests
