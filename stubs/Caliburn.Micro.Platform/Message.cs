@@ -75,11 +75,11 @@ namespace Caliburn.Micro
             public async void Invoke(object sender, EventArgs e)
             {
                 var target = Target;
-                MethodInfo method = target?.GetType().GetMethod(Method);
+                MethodInfo method = Find(target);
                 for (DependencyObject d = Element; method == null && d != null; d = (d is Visual ? VisualTreeHelper.GetParent(d) : null) ?? LogicalTreeHelper.GetParent(d))
                 {
                     target = d.GetValue(TargetProperty);
-                    method = target?.GetType().GetMethod(Method);
+                    method = Find(target);
                 }
                 if (method == null)
                 {
@@ -96,6 +96,8 @@ namespace Caliburn.Micro
                     await task;
                 }
             }
+
+            private MethodInfo Find(object target) => target?.GetType().GetMethods().FirstOrDefault(m => m.Name == Method);
 
             private object Resolve(string arg, Type type, object sender, EventArgs e)
             {
