@@ -1,3 +1,6 @@
+using QuaveNex.ViewModels;
+using RenraVex;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace QuaveNex.Views
@@ -15,5 +18,11 @@ namespace QuaveNex.Views
             // Loads the XAML content; named elements exist only after this call.
             InitializeComponent();
         }
+
+        private BoutiqueCourseViewModel Vm => (BoutiqueCourseViewModel)DataContext;
+
+        private void GradeSelectionChanged(object sender, SelectionChangedEventArgs e) => _ = Vm.SelectedGradeInfo();
+
+        private void CourseClick(object sender, RoutedEventArgs e) => _ = Vm.SelectedCourseInfo((SyncLessonItemInfo)((FrameworkElement)sender).DataContext);
     }
 }

@@ -1,3 +1,6 @@
+using QuaveNex.ViewModels;
+using RenraVex;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace QuaveNex.Views
@@ -16,5 +19,11 @@ namespace QuaveNex.Views
             // Loads the XAML markup into this control before any use.
             InitializeComponent();
         }
+
+        private ChineseCourseReadPrePublishViewModel Vm => (ChineseCourseReadPrePublishViewModel)DataContext;
+
+        private void PlayerMediaDataChanged(object sender, SolnoroBaseEventArgs e) => Vm.MediaPositionHandle(e);
+
+        private void MusicClick(object sender, RoutedEventArgs e) => _ = Vm.SelectedMusicInfo((ChineseCourseMusicInfoEx)((FrameworkElement)sender).DataContext);
     }
 }

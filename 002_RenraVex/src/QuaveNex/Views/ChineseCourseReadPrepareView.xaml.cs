@@ -1,3 +1,6 @@
+using QuaveNex.ViewModels;
+using RenraVex;
+using System;
 using System.Windows.Controls;
 
 namespace QuaveNex.Views
@@ -15,5 +18,11 @@ namespace QuaveNex.Views
             // Creates the elements declared in XAML; nothing named is available before this.
             InitializeComponent();
         }
+
+        private ChineseCourseReadPrepareViewModel Vm => (ChineseCourseReadPrepareViewModel)DataContext;
+
+        private void PlayerMediaDataChanged(object sender, SolnoroBaseEventArgs e) => Vm.MediaPositionHandle(e);
+
+        private void CountDownTimerCompleted(object sender, EventArgs e) => Vm.CountTimeFinished();
     }
 }

@@ -1,3 +1,6 @@
+using QuaveNex.ViewModels;
+using RenraVex;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace QuaveNex.Views
@@ -15,5 +18,7 @@ namespace QuaveNex.Views
             // Builds the XAML tree; named elements are null until this runs.
             InitializeComponent();
         }
+
+        private void UserWorkClick(object sender, RoutedEventArgs e) => _ = ((ChineseCourseReadRankViewModel)DataContext).ViewUserWork((ChineseCourseReadRankUserInfoEx)((FrameworkElement)sender).DataContext);
     }
 }

@@ -1,3 +1,6 @@
+using QuaveNex.ViewModels;
+using RenraVex;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace QuaveNex.Views
@@ -15,5 +18,7 @@ namespace QuaveNex.Views
             // Loads the declared XAML content before the control is shown.
             InitializeComponent();
         }
+
+        private void ChapterClick(object sender, RoutedEventArgs e) => _ = ((ChineseCourseReadUnitViewModel)DataContext).SelectedChapterInfo((ChineseCourseReadUnitItemInfo)((FrameworkElement)sender).DataContext);
     }
 }

@@ -24,5 +24,7 @@ namespace QuaveNex.Views
             gdLeft.Margin = new Thickness((e.NewSize.Width - 760) / 2, 0, 0, 0);
             cmtControl.MaskMargin = new Thickness(cmtControl.ActualWidth - e.NewSize.Width - s, -60, 0, -54);
         }
+
+        private void PlayerMediaDataChanged(object sender, RenraVex.SolnoroBaseEventArgs e) => ((ViewModels.ChineseCourseReadWorkResultViewModel)DataContext).MediaPositionHandle(e);
     }
 }

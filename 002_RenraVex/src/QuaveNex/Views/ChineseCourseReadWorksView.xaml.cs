@@ -1,3 +1,6 @@
+using QuaveNex.ViewModels;
+using RenraVex;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace QuaveNex.Views
@@ -15,5 +18,11 @@ namespace QuaveNex.Views
             // Builds the XAML element tree before anything named is touched.
             InitializeComponent();
         }
+
+        private ChineseCourseReadWorksViewModel Vm => (ChineseCourseReadWorksViewModel)DataContext;
+
+        private void HeaderSelectionChanged(object sender, SelectionChangedEventArgs e) => Vm.SelectedHeader();
+
+        private void WorkClick(object sender, RoutedEventArgs e) => _ = Vm.SelectedWorkInfo((ChineseCourseWorksListItemInfo)((FrameworkElement)sender).DataContext);
     }
 }

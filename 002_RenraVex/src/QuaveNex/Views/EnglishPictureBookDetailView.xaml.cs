@@ -15,5 +15,7 @@ namespace QuaveNex.Views
             // Loads the window's XAML content; named elements exist only afterwards.
             InitializeComponent();
         }
+
+        private void WindowClosed(object sender, System.EventArgs e) => (DataContext as ViewModels.EnglishPictureBookDetailViewModel)?.ViewClosed();
     }
 }

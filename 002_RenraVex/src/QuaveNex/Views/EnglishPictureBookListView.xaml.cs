@@ -1,3 +1,6 @@
+using QuaveNex.ViewModels;
+using RenraVex;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace QuaveNex.Views
@@ -15,5 +18,7 @@ namespace QuaveNex.Views
             // Creates the XAML-declared elements; they are unavailable before this call.
             InitializeComponent();
         }
+
+        private void BookClick(object sender, RoutedEventArgs e) => _ = ((EnglishPictureBookListViewModel)DataContext).SelectedPictureBookInfo((EnglishPictureBookInfoEx)((FrameworkElement)sender).DataContext);
     }
 }
