@@ -1,3 +1,6 @@
+using QuaveNex.ViewModels;
+using RenraVex;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace QuaveNex.Views
@@ -15,5 +18,7 @@ namespace QuaveNex.Views
             // Loads the XAML content; named elements are null until then.
             InitializeComponent();
         }
+
+        private void ChapterClick(object sender, RoutedEventArgs e) => _ = ((ListenPraciteUnitViewModel)DataContext).SelectedChapterInfo((CourseUnitChapterInfoEx)((FrameworkElement)sender).DataContext);
     }
 }

@@ -1,3 +1,7 @@
+using QuaveNex.ViewModels;
+using RenraVex;
+using System.Windows;
+using System.Windows.Input;
 using System.Windows.Controls;
 
 namespace QuaveNex.Views
@@ -14,6 +18,27 @@ namespace QuaveNex.Views
         {
             // Creates the XAML elements before any are referenced.
             InitializeComponent();
+        }
+
+        private MagnanimityVideoViewModel Vm => (MagnanimityVideoViewModel)DataContext;
+
+        private void ResourceSelectionChanged(object sender, SelectionChangedEventArgs e) => Vm.SelectedResouceInfo();
+
+        private void SelectionClick(object sender, RoutedEventArgs e) => Vm.SelectedSelectionInfo((ProgramSelectionsInfo)((FrameworkElement)sender).DataContext);
+
+        private void CommentMouseLeftButtonUp(object sender, MouseButtonEventArgs e) => Vm.SelectedCommentInfo((ProgramCommentInfoEx)((FrameworkElement)sender).DataContext);
+
+        private void PraiseMouseLeftButtonUp(object sender, MouseButtonEventArgs e) => _ = Vm.PraiseClick(e, (ProgramCommentInfoEx)((FrameworkElement)sender).DataContext);
+
+        private void PlayerMediaDataChanged(object sender, SolnoroBaseEventArgs e)
+        {
+            // At the end of an article the next one in the list is played.
+            var list = Vm.ResourcePlayList;
+            var next = Vm.SelectedResourceIndex + 1;
+            if (e.BoolValue && list != null && next > 0 && next < list.Count)
+            {
+                Vm.NextContentPlay(new SolnoroBaseEventArgs { IntValue = list[next].ArticleId });
+            }
         }
     }
 }

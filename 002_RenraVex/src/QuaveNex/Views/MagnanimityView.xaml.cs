@@ -1,3 +1,6 @@
+using QuaveNex.ViewModels;
+using RenraVex;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace QuaveNex.Views
@@ -15,5 +18,18 @@ namespace QuaveNex.Views
             // Loads the XAML tree; named elements exist only after this.
             InitializeComponent();
         }
+
+        private MagnanimityViewModel Vm => (MagnanimityViewModel)DataContext;
+
+        private void TypeSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // The first selection comes from the view model's own initial load.
+            if (e.RemovedItems.Count > 0)
+            {
+                _ = Vm.SelectedTypeInfo();
+            }
+        }
+
+        private void ProgramClick(object sender, RoutedEventArgs e) => _ = Vm.SelectedRescourceInfo((MostResourceProgramInfo)((FrameworkElement)sender).DataContext);
     }
 }
