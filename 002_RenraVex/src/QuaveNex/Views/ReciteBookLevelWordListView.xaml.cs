@@ -1,3 +1,6 @@
+using QuaveNex.ViewModels;
+using RenraVex;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace QuaveNex.Views
@@ -12,5 +15,7 @@ namespace QuaveNex.Views
             // Builds the controls declared in the XAML; without it the view shows nothing.
             InitializeComponent();
         }
+
+        private void ImageSoundClick(object sender, RoutedEventArgs e) => ((ReciteBookLevelWordListViewModel)DataContext).ImageSoundClick((CourseWordsItemInfo)((FrameworkElement)sender).DataContext);
     }
 }

@@ -1,3 +1,6 @@
+using QuaveNex.ViewModels;
+using RenraVex;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace QuaveNex.Views
@@ -12,5 +15,7 @@ namespace QuaveNex.Views
             // Loads this view's XAML layout; named elements stay null until it runs.
             InitializeComponent();
         }
+
+        private void ImageSoundClick(object sender, RoutedEventArgs e) => _ = ((ReciteBookWordManagerViewModel)DataContext).ImageSoundClick((ReciteWordBookItemInfo)((FrameworkElement)sender).DataContext);
     }
 }
