@@ -1,3 +1,6 @@
+using QuaveNex.ViewModels;
+using RenraVex;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace QuaveNex.Views
@@ -15,5 +18,13 @@ namespace QuaveNex.Views
             // Creates the XAML tree; named elements are null before this call.
             InitializeComponent();
         }
+
+        private ReciteWordDetailViewModel Vm => (ReciteWordDetailViewModel)DataContext;
+
+        private void PlayerMediaDataChanged(object sender, SolnoroBaseEventArgs e) => Vm.MediaPositionHandle(e);
+
+        private void ErrorWordImageSound(object sender, RoutedEventArgs e) => Vm.ErrorWordImageSound((ErrorWordDataInfo)((FrameworkElement)sender).DataContext);
+
+        private void ResetLevelButtonClick(object sender, RoutedEventArgs e) => _ = Vm.ResetLevelClick();
     }
 }
