@@ -1,3 +1,7 @@
+using QuaveNex.ViewModels;
+using RenraVex;
+using System.Windows;
+using System.Windows.Input;
 using System.Windows.Controls;
 
 namespace QuaveNex.Views
@@ -14,6 +18,20 @@ namespace QuaveNex.Views
         {
             // Loads the XAML content so bindings and named elements are ready.
             InitializeComponent();
+        }
+
+        private ReciteWordsLevelViewModel Vm => (ReciteWordsLevelViewModel)DataContext;
+
+        private void RootMouseLeftButtonUp(object sender, MouseButtonEventArgs e) => Vm.RootMouseLeftButtonUp();
+
+        private void MoreMouseLeftButtonUp(object sender, MouseButtonEventArgs e) => Vm.ToMore(e);
+
+        private void ClosePromptClick(object sender, RoutedEventArgs e) => Vm.ClosePrompt();
+
+        private void LevelClick(object sender, RoutedEventArgs e)
+        {
+            var button = (Button)sender;
+            _ = Vm.LevelMouseLeftButtonUp((LevelRowInfo)button.DataContext, int.Parse((string)button.Tag));
         }
     }
 }
