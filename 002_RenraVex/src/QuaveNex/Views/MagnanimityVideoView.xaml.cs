@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Windows.Data;
 using QuaveNex.ViewModels;
 using RenraVex;
 using System.Windows;
@@ -29,6 +31,16 @@ namespace QuaveNex.Views
         private void CommentMouseLeftButtonUp(object sender, MouseButtonEventArgs e) => Vm.SelectedCommentInfo((ProgramCommentInfoEx)((FrameworkElement)sender).DataContext);
 
         private void PraiseMouseLeftButtonUp(object sender, MouseButtonEventArgs e) => _ = Vm.PraiseClick(e, (ProgramCommentInfoEx)((FrameworkElement)sender).DataContext);
+
+        private void PlayVideoIdUpdated(object sender, DataTransferEventArgs e)
+        {
+            // The article chosen on opening starts playing, unless it has to be paid for first.
+            var item = Vm.ResourcePlayList?.FirstOrDefault(p => p.ArticleId == Vm.PlayVideoId);
+            if (Vm.SelectedResourceIndex < 0 && item != null && !item.IsWantPay)
+            {
+                Vm.NextContentPlay(new SolnoroBaseEventArgs { IntValue = item.ArticleId });
+            }
+        }
 
         private void PlayerMediaDataChanged(object sender, SolnoroBaseEventArgs e)
         {
