@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using ShaneControl.Service;
 
@@ -28,6 +29,8 @@ namespace RaldaVel.Background
         /// </summary>
         public event EventHandler<UpDownProgressEventArgs> DownloadCompleted;
 
+        // 建立队列的（界面）线程：从后台线程开始下载时，事件仍在该线程上触发
+        private readonly SynchronizationContext context = SynchronizationContext.Current;
         private BackgroundFileItem current;
         private Task currentTask = Task.CompletedTask;
 
@@ -43,7 +46,8 @@ namespace RaldaVel.Background
             if (!IsStarted)
             {
                 IsStarted = true;
-                _ = RunAsync();
+                if (context == null || context == SynchronizationContext.Current) _ = RunAsync();
+                else context.Post(_ => _ = RunAsync(), null);
             }
         }
 
