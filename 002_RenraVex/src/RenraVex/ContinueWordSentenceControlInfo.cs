@@ -70,5 +70,19 @@ namespace RenraVex
             get => isShowInputWord;
             set => Set(ref isShowInputWord, value);
         }
+
+        private bool isCorrect;
+        public bool IsCorrect
+        {
+            get => isCorrect;
+            set => Set(ref isCorrect, value);
+        }
+
+        private bool isShowErrorLine;
+        public bool IsShowErrorLine
+        {
+            get => isShowErrorLine;
+            set => Set(ref isShowErrorLine, value);
+        }
     }
 }
