@@ -14,5 +14,12 @@ namespace ValdaTor.Views
         {
             InitializeComponent();
         }
+
+        private void PasswordInputChanged(object sender, System.Windows.RoutedEventArgs e)
+        {
+            var vm = (ViewModels.RegisterLoginViewModel)DataContext;
+            vm.Password = ((PasswordBox)sender).Password;
+            vm.PasswordChanged();
+        }
     }
 }

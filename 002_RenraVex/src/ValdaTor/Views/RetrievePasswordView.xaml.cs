@@ -14,5 +14,19 @@ namespace ValdaTor.Views
         {
             InitializeComponent();
         }
+
+        private void PasswordInputChanged(object sender, System.Windows.RoutedEventArgs e)
+        {
+            var vm = (ViewModels.RetrievePasswordViewModel)DataContext;
+            vm.Password = ((PasswordBox)sender).Password;
+            vm.PasswordChanged();
+        }
+
+        private void VerifyPasswordInputChanged(object sender, System.Windows.RoutedEventArgs e)
+        {
+            var vm = (ViewModels.RetrievePasswordViewModel)DataContext;
+            vm.VerifyPassword = ((PasswordBox)sender).Password;
+            vm.VerifyPasswordChanged();
+        }
     }
 }

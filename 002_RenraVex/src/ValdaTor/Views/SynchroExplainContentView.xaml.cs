@@ -16,5 +16,13 @@ namespace ValdaTor.Views
         {
             InitializeComponent();
         }
+
+        private async void PlayerMediaDataChanged(object sender, RenraVex.SolnoroBaseEventArgs e)
+        {
+            if (e.BoolValue)
+            {
+                await ((ViewModels.SynchroExplainContentViewModel)DataContext).PlayEnded(e);
+            }
+        }
     }
 }
