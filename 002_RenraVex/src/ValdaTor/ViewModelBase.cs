@@ -268,7 +268,7 @@ namespace ValdaTor
             Host.LoadingText = text;
         }
 
-        public async Task LoadingOperate(bool isShow = true, string text = "", bool isDelay = false)
+        public async Task LoadingOperate(bool isShow = false, string text = "", bool isDelay = false)
         {
             LoadingOperate(isShow ? (string.IsNullOrEmpty(text) ? "加载中" : text) : "");
             if (isDelay)

@@ -69,11 +69,9 @@ namespace QuaveNex.ViewModels
                           {
                               info.PercentValue = (int)e.ProgressPercentage;
                           }
-                        );
-                        // The progress callback is the only success signal here: a download that
-                        // returns without reporting 100 is treated as failed and goes to the catch
-                        // below.
-                        if (info.PercentValue < 100)
+                        , true);
+                        // The book is there once its unpacked database file (named by the MD5 of its id) exists.
+                        if (!CheckLocalIsDownloadBook(info.BookInfo.Id))
                             throw new Exception("Download Fail");
                         else
                         {

@@ -168,7 +168,7 @@ namespace QuaveNex.ViewModels
             {
                 // Only the matching unit's flowers change, and nothing happens if the list has not
                 // loaded yet. SingleOrDefault throws on a duplicate chapter id.
-                var sure = UnitList?.SingleOrDefault(p => p.ChapterId == message.ChapterId);
+                var sure = UnitList?.SingleOrDefault(p => p.ChapterId == message.UnitId);
                 if (sure != null)
                 {
                     sure.IsPraciteFinish = true;
@@ -178,7 +178,7 @@ namespace QuaveNex.ViewModels
                     sure.ImgFlower2 = "/Images/level" + (message.Score > 74 ? "" : "un") + "flower.png";
                     sure.ImgFlower3 = "/Images/level" + (message.Score > 89 ? "" : "un") + "flower.png";
                     //保存单元数据
-                    await SaveContentInfo(message, $"SynchroTestingExam_{AppConfigDataInfo.CourseId}{sure.ChapterId}");
+                    await SaveContentInfo(new ListenExamLogItemInfo { Point = message.Score, IsFinishListenExam = true }, $"SynchroTestingExam_{AppConfigDataInfo.CourseId}{sure.ChapterId}");
                 }
             }
         }

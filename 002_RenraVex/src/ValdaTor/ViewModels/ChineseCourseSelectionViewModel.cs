@@ -111,9 +111,8 @@ namespace ValdaTor.ViewModels
                         var gradeInfo = mCourseList?.GradeList?.SingleOrDefault(p => p.GradeId == gId);
                         TermList = gradeInfo?.CourseList?.Select(p => new CommonIdNameInfo { Id = p.CourseId, Name = p.TermName, IsSelected = p.CourseId == bId }).ToBindableCollection();
 
-                        // bImg is not restored here, so saving without picking a term again writes
-                        // an empty image to the profile and settings.
                         pName = mCourseList.PressName;
+                        bImg = gradeInfo?.CourseList?.SingleOrDefault(p => p.CourseId == bId)?.CourseImg;
                         bName = gradeInfo?.CourseList?.SingleOrDefault(p => p.CourseId == bId)?.CourseShortName;
                         IsExistsData = true;
                         return;

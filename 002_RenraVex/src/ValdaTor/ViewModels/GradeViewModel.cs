@@ -62,6 +62,7 @@ namespace ValdaTor.ViewModels
         {
             if (CurrentGradeIndex > -1)
             {
+                await UserService.ServiceInstance.SetUserLevelInfo(GradeList[CurrentGradeIndex].GradeId, 1);
                 // The false argument is passed to NavigationToWindow; its effect is defined there.
                 await NavigationToWindow(new MainViewModel(), false);
             }

@@ -126,7 +126,7 @@ namespace ValdaTor.ViewModels
         /// <returns></returns>
         public async Task RegisterNewUser()
         {
-            await NavigationToView(new RegisterLoginViewModel(), false);
+            await NavigationToView(new RegisterLoginViewModel { PrepVM = Parent as PrepareViewModel }, false);
         }
 
         /// <summary>

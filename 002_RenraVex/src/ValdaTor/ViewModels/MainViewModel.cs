@@ -14,6 +14,7 @@ using ShaneControl.Service;
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Resources;
@@ -245,6 +246,16 @@ namespace ValdaTor.ViewModels
 
         #endregion 下载相关
 
+        protected override Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
+        {
+            if (close)
+            {
+                RaldaVel.Background.DownloadFileManager.Manager.DownloadProgressChanged -= DownloadProgressChanged;
+                RaldaVel.Background.DownloadFileManager.Manager.DownloadCompleted -= ManagerDownloadCompleted;
+            }
+            return base.OnDeactivateAsync(close, cancellationToken);
+        }
+
         protected override async Task OnInitialize()
         {
             // IsAppStarting stays true until every path through LoadBaseData clears it. An
@@ -425,6 +436,7 @@ namespace ValdaTor.ViewModels
                 AppConfigDataInfo.MathsCourseName = uModel.MathsBookName;
                 AppConfigDataInfo.MathsCourseImage = uModel.MathsBookImage;
                 AppConfigDataInfo.MathsPressName = uModel.MathsPressName;
+                AppConfigDataInfo.ChinesePressName = uModel.ChinesePressName;
                 AppConfigDataInfo.ChineseCourseId = uModel.ChineseBookId;
                 AppConfigDataInfo.ChineseCourseName = uModel.ChineseBookName;
                 AppConfigDataInfo.ChineseCourseImage = uModel.ChineseBookImage;

@@ -431,6 +431,12 @@ namespace ValdaTor.ViewModels
                     //触发图片加载
                     UserHeadImage = null;
                     UserHeadImage = imgPath;
+                    var user = await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == AppConfigDataInfo.UserId);
+                    if (user != null)
+                    {
+                        user.UserHeadImage = AppConfigDataInfo.UserHeadImage = imgPath;
+                        await UserDBContext.Instance.UpdateEntity(user);
+                    }
                 }
                 // Reached whether or not the upload returned a path. An empty path only skips the
                 // success message.
