@@ -12,12 +12,12 @@ namespace RalriRel
         /// Reference to the result of the fill in exam
         /// Key is the reference, Value is the value and bool if the answer is correct or not
         /// </summary>
-        public List<(string, string, bool)> ResultList { get; set; }
+        public List<(string Answer, string MyAnswer, bool IsCorrect)> ResultList { get; set; }
 
         /// <summary>
         /// Constructor of FillResultEventArgs class
         /// </summary>
-        public FillResultEventArgs(List<(string, string, bool)> l)
+        public FillResultEventArgs(List<(string Answer, string MyAnswer, bool IsCorrect)> l)
         {
             // The list is stored by reference, not copied, so later changes by the caller or a
             // handler show through here; a null list is kept as null.

@@ -390,9 +390,9 @@ namespace RalriRel
     /// </summary>
     public class MatchSentenceResultEventArgs: EventArgs
     {
-        public List<(string subject, string answer, bool right)> ResultList { get; set; }
+        public List<(string subject, string Content, bool IsCorrect)> ResultList { get; set; }
 
-        public MatchSentenceResultEventArgs(List<(string subject, string answer, bool right)> l)
+        public MatchSentenceResultEventArgs(List<(string subject, string Content, bool IsCorrect)> l)
         {
             ResultList = l;
         }
