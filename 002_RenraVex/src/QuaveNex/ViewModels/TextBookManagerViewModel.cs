@@ -327,7 +327,7 @@ namespace QuaveNex.ViewModels
             {
                 CourseId = 0,
                 CourseName = "样例",
-                CourseImage = $"pack://application:,,,/QuaveNex;component/Data/book_simple.png",
+                CourseImage = $"pack://application:,,,/Data/book_simple.png",
                 IsDownload = true,
                 CourseIsEnableRead = true,
             };
