@@ -265,7 +265,7 @@ namespace QuaveNex.Views
             if (e.NewValue is IEnumerable<CoursePageItemInfo> newValue && newValue != null && newValue.Count() > 0)
             {
                 ctol.nodeList = new List<(int start, int sentenceId)>();
-                newValue.ForEach(p => ctol.nodeList.AddRange(p.SentenceList.Select(q => (q.start, q.sentenceId))));
+                newValue.ForEach(p => ctol.nodeList.AddRange(p.SentenceList.Select(q => (q.bookPage, q.sentenceId))));
                 // nodeList is ordered by sentence id across all pages. SetContinuePlaySwitch
                 // advances continuous reading by taking the next entry.
                 ctol.nodeList = ctol.nodeList.OrderBy(p => p.sentenceId).ToList();
