@@ -107,8 +107,8 @@ namespace QuaveNex.ViewModels
         /// <summary>Closes this chapter and asks the unit list to open the next one.</summary>
         public async Task NextChapter()
         {
-            await EventAggregator.PublishOnUIThreadAsync(new ListenPraciteMessageTran { ChapterId = ChapterId, UnitId = UnitId, IsNextUnit = true });
             await BackPage();
+            await EventAggregator.PublishOnUIThreadAsync(new ListenPraciteMessageTran { ChapterId = ChapterId, UnitId = UnitId, IsNextUnit = true });
         }
 
         protected override Task OnInitialize()

@@ -109,7 +109,7 @@ namespace QuaveNex.ViewModels
                 CourseList.Add(CreateSampleCourseInfo());
             }
 
-            LoadingOperate("删除中");
+            LoadingOperate("");
         }
 
         /// <summary>
