@@ -467,6 +467,9 @@ namespace QuaveNex.ViewModels
 
             // The list is rebuilt on every session change. Scores and other per-sentence state
             // from earlier passes do not carry over.
+            // The list starts unselected until the countdown finishes (cleared first, so a bound
+            // list never selects its first sentence on arrival).
+            CurrentSentenceSelectedIndex = -1;
             SentenceList = TestSentenceList?.Select((p, i) => new SpeakingTestSentenceInfo
             {
                 UserIcon = AppConfigDataInfo.UserHeadImage,
@@ -482,8 +485,6 @@ namespace QuaveNex.ViewModels
                 IsShowCn = ShowCloseTranslateText != "显示"
             })?.ToBindableCollection();
             TestTotalCount = SentenceList?.Count() ?? 0;
-            // The list starts unselected until the countdown finishes.
-            CurrentSentenceSelectedIndex = -1;
         }
 
         private void SetTitleShow()

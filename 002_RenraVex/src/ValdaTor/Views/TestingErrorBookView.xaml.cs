@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using ValdaTor.ViewModels;
 
 namespace ValdaTor.Views
 {
@@ -13,6 +14,15 @@ namespace ValdaTor.Views
         public TestingErrorBookView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>The first selection comes from the bound index while the page loads, which loads the list itself.</summary>
+        private void HeaderSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.RemovedItems.Count > 0)
+            {
+                _ = ((TestingErrorBookViewModel)DataContext).SelectedHeader();
+            }
         }
     }
 }
