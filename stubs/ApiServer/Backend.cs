@@ -194,7 +194,8 @@ namespace ApiServer
             var item = new JObject
             {
                 ["comment_id"] = comments.Count + 1, ["uid"] = user.Uid, ["username"] = (string)para["username"] ?? user.UserName,
-                ["message"] = para["message"], ["location"] = para["location"], ["attachments"] = para["attachments"],
+                ["message"] = para["message"], ["location"] = para["location"],
+                ["attachments"] = new JArray(((para["attachments"] as JArray) ?? new JArray()).Select(a => new JObject { ["fileurl"] = a["path"], ["contentflag"] = a["contentflag"], ["sortnum"] = a["sortnum"] })),
                 ["dateline"] = DateTimeOffset.Now.ToUnixTimeSeconds(), ["from_id"] = para["from_id"]?.ToString(), ["type_flag"] = para["type_flag"],
             };
             comments.Add(item);
