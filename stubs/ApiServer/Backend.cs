@@ -1,5 +1,5 @@
 // Stand-in for the backend's DataRequest methods: accounts, SMS codes, tokens, VIP and orders (unpaid until a test
-// says otherwise), comments and test logs; every other Method is answered from data/methods/<Method>.json.
+// says otherwise), comments (list, write, reply, praise, delete) and test logs; every other Method is answered from data/methods/<Method>.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +17,7 @@ namespace ApiServer
         private readonly Dictionary<string, int> orders = new Dictionary<string, int>();
         private readonly List<JObject> comments = new List<JObject>();
         private readonly List<JObject> testLogs = new List<JObject>();
+        private int replyCount;
         private readonly Random random = new Random();
 
         public Backend(string dataDir)
@@ -99,8 +100,13 @@ namespace ApiServer
                         return resp;
                     case "comment_addcommentoss":
                         return AddComment(resp, para, user);
+                    case "comment_commentpraise":
+                    case "comment_deletecomment":
+                    case "comment_replyhost":
+                    case "comment_reply":
+                        return CommentAction(resp, method, para, user);
                     case "comment_commentlist":
-                        var found = comments.Where(c => (string)c["from_id"] == (string)para["from_id"] && (int)c["type_flag"] == (int)para["type_flag"]).Reverse().ToList();
+                        var found = comments.Where(c => (string)c["from_id"] == (string)para["from_id"] && (int)c["type_flag"] == (int)para["type_flag"] && c["delete_flag"] == null).Reverse().ToList();
                         int index = (int?)para["PageIndex"] ?? 1, size = (int?)para["PageSize"] ?? 20;
                         resp["PageIndex"] = index;
                         resp["PageSize"] = size;
@@ -200,6 +206,32 @@ namespace ApiServer
             };
             comments.Add(item);
             resp["Data"] = item;
+            return resp;
+        }
+
+        // Praise, delete (own comments only) and replies (to the comment, or with upid to one of its replies).
+        private JObject CommentAction(JObject resp, string method, JObject para, User user)
+        {
+            var c = comments.FirstOrDefault(p => (int)p["comment_id"] == (int?)para["comment_id"] && p["delete_flag"] == null);
+            if (user == null || c == null || (method == "comment_deletecomment" && (int)c["uid"] != user.Uid))
+                return Fail(resp, "40004", "没有找到评论");
+            if (method == "comment_commentpraise")
+            {
+                c["ispraise"] = 1;
+                c["praisecount"] = ((int?)c["praisecount"] ?? 0) + 1;
+                resp["Data"] = new JObject { ["status"] = 1 };
+            }
+            else if (method == "comment_deletecomment")
+                c["delete_flag"] = 1;
+            else
+            {
+                var replies = (JArray)(c["reply"] ??= new JArray());
+                var to = replies.FirstOrDefault(r => (int)r["replyid"] == (int?)para["upid"]);
+                var reply = new JObject { ["replyid"] = ++replyCount, ["uid"] = user.Uid, ["username"] = para["username"], ["message"] = para["message"], ["touid"] = to?["uid"], ["tousername"] = to?["username"] };
+                replies.Add(reply);
+                c["replynum"] = replies.Count;
+                resp["Data"] = reply;
+            }
             return resp;
         }
 
