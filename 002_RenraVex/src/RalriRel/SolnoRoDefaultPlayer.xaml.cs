@@ -261,6 +261,8 @@ namespace RalriRel
         {
             try
             {
+                // The shared player may have been taken out of this host meanwhile (CollectMediaMemory).
+                await LoadPlayOperate();
                 if (!string.IsNullOrEmpty(MediaPlayUrl))
                 {
                     // Web addresses are opened by URI. Any other string is read as a local path
