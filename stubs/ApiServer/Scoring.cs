@@ -13,7 +13,8 @@ namespace ApiServer
     {
         public static JObject Score(byte[] audio, string text, bool chinese)
         {
-            var words = chinese ? text.Where(char.IsLetterOrDigit).Select(c => c.ToString()).ToArray()
+            // Chinese is scored per character, punctuation included (the client colours the list by position).
+            var words = chinese ? text.Where(c => !char.IsWhiteSpace(c)).Select(c => c.ToString()).ToArray()
                 : text.Split(new[] { ' ', ',', '.', '!', '?', ';', ':', '"' }, StringSplitOptions.RemoveEmptyEntries);
             var (samples, rate) = Decode(audio ?? Array.Empty<byte>());
             // 20 ms frames; a frame is voiced when its RMS is over a fixed floor.

@@ -147,7 +147,7 @@ namespace QuaveNex.ViewModels
                                     ChapterId = userChineseCourseReadInfo.CourseId,
                                     UnitId = userChineseCourseReadInfo.UnitId,
                                     BookId = userChineseCourseReadInfo.BookId,
-                                    ChapterName = userChineseCourseReadInfo.UnitTitle,
+                                    ChapterName = userChineseCourseReadInfo.CourseTitle,
                                     SentenceList = chineseReadCourseList?.ToBindableCollection(),
                                     ResultInfo = data.ResultInfo,
                                     CourseMusicList = chineseCourseMusicList,
