@@ -525,6 +525,7 @@ namespace ValdaTor.ViewModels
                 {
                     NotifyInfo("部分文章本PC端不支持下载，请到移动端进行下载学习！");
                     await CancelDownloadClick();
+                    LoadingOperate("");
                     return;
                 }
                 int count = 0; Dictionary<int, ChapterDataInfo> cdList = new Dictionary<int, ChapterDataInfo>();

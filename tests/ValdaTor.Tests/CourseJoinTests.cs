@@ -7,16 +7,17 @@ using QuaroDor;
 using QuaveNex.ViewModels;
 using RaldaVel;
 using RenraVex;
+using ValdaTor.ViewModels;
 using Xunit;
 
 namespace ValdaTor.Tests
 {
     [Collection("ApiServer")]
-    public class ChineseReadTests
+    public class CourseJoinTests
     {
         private readonly ApiServerFixture api;
 
-        public ChineseReadTests(ApiServerFixture api) => this.api = api;
+        public CourseJoinTests(ApiServerFixture api) => this.api = api;
 
         [Fact]
         public async Task ScoredReading_ColoursTheLastSentenceByItsScore()
@@ -39,6 +40,17 @@ namespace ValdaTor.Tests
             Assert.Same(list[4], vm.CurrentPlaySentence);
             Assert.Equal("#FFFF3300", list[4].SentenceWordList[4].TextColor);
             Assert.Null(list[4].SentenceWordList[5].TextColor);
+        }
+
+        [Fact]
+        public async Task ProgrammeDownload_RefusedLessonLeavesNoLoadingMask()
+        {
+            IoC.GetInstance = (t, k) => new EventAggregator();
+            var vm = new ProgramDetailViewModel { ItemList = new BindableCollection<ProgramDetailItemInfo> { new ProgramDetailItemInfo { ItemType = 6, IsShowCheckBox = true, IsSelected = true } } };
+
+            await vm.StartDownloadClick();
+
+            Assert.Equal("", vm.LoadingText);
         }
     }
 }
