@@ -130,8 +130,10 @@ namespace ValdaTor
             }
         }
 
+        /// <summary>The mask tells the window's root; a page inside it refreshes through this hand-on.</summary>
         public virtual void PaySuccessOperate()
         {
+            (ActiveItem as ViewModelBase)?.PaySuccessOperate();
         }
 
         public virtual void SetTopicLogInfo()

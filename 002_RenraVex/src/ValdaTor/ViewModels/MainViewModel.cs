@@ -227,14 +227,14 @@ namespace ValdaTor.ViewModels
                 // manager or program detail window further back in the list is not refreshed.
                 var cWindow = Application.Current.Windows.OfType<Window>().LastOrDefault(p => p.Name.EndsWith("View"));
 
-                if (cWindow.Name == "DownloadManagerView")
+                if (cWindow?.Name == "DownloadManagerView")
                 {
                     if (cWindow?.DataContext is ViewModelBase vm && vm.ActiveItem is DownloadManagerViewModel mItem)
                     {
                         mItem.DownloadCompleted(item, e);
                     }
                 }
-                if (cWindow.Name == "ProgramDetailView")
+                if (cWindow?.Name == "ProgramDetailView")
                 {
                     if (cWindow?.DataContext is ViewModelBase vm && vm.ActiveItem is ProgramDetailViewModel pItem)
                     {

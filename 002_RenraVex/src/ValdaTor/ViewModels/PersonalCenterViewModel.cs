@@ -230,7 +230,9 @@ namespace ValdaTor.ViewModels
                     // Deletes the Temp folder under the app base directory recursively. Any
                     // exception here goes to the catch below, which only logs it, and the
                     // navigation to the login shell is skipped.
-                    Directory.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Temp"), true);
+                    // Clearing the cache in the settings may have deleted it already.
+                    if (Directory.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Temp")))
+                        Directory.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Temp"), true);
                     // A fresh PrepareViewModel is used so the shell starts again from the login
                     // view.
                     await NavigationToWindow(new PrepareViewModel(), false);
