@@ -414,6 +414,10 @@ namespace ValdaTor.ViewModels
 
                     if (tItem?.Data != null)
                     {
+                        // A call answered with 50004 renewed the key and token in the stored row, so the
+                        // row is read again before it is written.
+                        uModel = await RaldaVel.UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == AppConfigDataInfo.UserId);
+
                         uModel.UserGradeId = tItem.Data.UserLevelInfo?.LevelId ?? -1;
 
                         if (uModel.UserGradeId < 0)
@@ -449,6 +453,8 @@ namespace ValdaTor.ViewModels
 
                 if (vItem?.Data != null)
                 {
+                    uModel = await RaldaVel.UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == AppConfigDataInfo.UserId);
+
                     // Only an is_vip value of exactly 1 counts as VIP. A missing end_time is
                     // stored as 0. When the check returns no data, the last stored VIP state is
                     // used.
