@@ -1,4 +1,4 @@
-// Stand-in for the backend's DataRequest methods: accounts, SMS codes, tokens, VIP and orders (unpaid until a test
+// Stand-in for the backend's DataRequest methods: accounts (and their changes), SMS codes, tokens, VIP and orders (unpaid until a test
 // says otherwise), comments and test logs; every other Method is answered from data/methods/<Method>.json.
 using System;
 using System.Collections.Generic;
@@ -56,6 +56,13 @@ namespace ApiServer
                         return SendSms(resp, para);
                     case "customer_fastregister":
                         return Register(resp, para);
+                    case "customer_forgetpassword":
+                        var reset = users.FirstOrDefault(u => u.Mobile == (string)para["mobile"]);
+                        if (reset == null || !UseSmsCode(reset.Mobile, (string)para["mobilecode"]))
+                            return Fail(resp, "50011", "验证码错误");
+                        reset.Password = (string)para["password"];
+                        resp["Msg"] = "密码重置成功";
+                        return resp;
                 }
                 var user = users.FirstOrDefault(u => u.Uid == (int?)req["UID"]);
                 if (user?.Token != null && user.Token != (string)req["Token"])
@@ -96,6 +103,31 @@ namespace ApiServer
                         return resp;
                     case "customer_setuserstudylevel":
                         if (user != null) user.Level = (int)para["level"];
+                        return resp;
+                    case "customer_isbindmobile":
+                        resp["Data"] = new JObject { ["status"] = string.IsNullOrEmpty(user?.Mobile) ? 0 : 1 };
+                        return resp;
+                    case "customer_setprofile":
+                        if (user == null)
+                            return Fail(resp, "50003", "请先登录");
+                        user.UserName = (string)para["newsusername"];
+                        resp["Msg"] = "修改成功";
+                        return resp;
+                    case "updatepassword":
+                        if (user == null || user.Password != Plain(para["password"]))
+                            return Fail(resp, "40001", "原密码错误");
+                        user.Password = Plain(para["newpassword"]);
+                        resp["Msg"] = "修改成功";
+                        return resp;
+                    case "customer_userbind":
+                    case "customer_reuserbind":
+                        var mobile = (string)para["mobile"];
+                        if (user == null || user.Password != Plain(para["password"]))
+                            return Fail(resp, "40001", "密码错误");
+                        if (users.Any(u => u.Mobile == mobile) || !UseSmsCode(mobile, (string)para["mobilecode"]))
+                            return Fail(resp, "50011", "验证码错误或手机号已被绑定");
+                        user.Mobile = mobile;
+                        resp["Msg"] = "绑定成功";
                         return resp;
                     case "comment_addcommentoss":
                         return AddComment(resp, para, user);
@@ -223,6 +255,9 @@ namespace ApiServer
             var path = Path.Combine(DataDir, "methods", name + ".json");
             return File.Exists(path) ? JObject.Parse(WithHost(File.ReadAllText(path))) : null;
         }
+
+        // A texted code is good for one use.
+        private bool UseSmsCode(string mobile, string code) => !string.IsNullOrEmpty(code) && smsCodes.GetValueOrDefault(mobile ?? "") == code && smsCodes.Remove(mobile);
 
         private static JObject Fail(JObject resp, string code, string msg)
         {

@@ -13,20 +13,34 @@ using Xunit;
 
 namespace ValdaTor.Tests
 {
-    // The shell around the jobs: what the window's root hands on to the page it shows.
+    // The start, the shell and the account jobs.
     [Collection("ApiServer")]
     public class ShellTests
     {
         private readonly ApiServerFixture api;
 
-        public ShellTests(ApiServerFixture api) => this.api = api;
+        public ShellTests(ApiServerFixture api)
+        {
+            this.api = api;
+            AppStart.UseContainer(AppStart.BuildContainer(new LoggerConfiguration().CreateLogger(), new WindowManager()));
+        }
+
+        // A newly registered user (password "secret1") whose account the test may change.
+        private async Task<int> NewUser(string mobile)
+        {
+            await UserService.ServiceInstance.SendValidateCode(mobile, 2);
+            Assert.True((await UserService.ServiceInstance.UserRegister(mobile, api.Server.Backend.SmsCode(mobile), "secret1")).Flag);
+            return AppConfigDataInfo.UserId = (await AppDBContext.Instance.GetEntityByWhere<AppConfigTable>(p => p.IsActivate)).UserId;
+        }
+
+        private static async Task<bool> CanLogin(string name, string password)
+            => (await UserService.ServiceInstance.UserLogin(new UserLoginPara { UserName = name, Password = password }, true)).Flag;
 
         // The mask reports a payment to the main window's root, whose active item is the maths hub; the
         // lesson page in the hub that asked for the payment reloads its (locked) lessons.
         [Fact]
         public async Task PaymentInTheMainWindowReloadsThePageThatAskedForIt()
         {
-            AppStart.UseContainer(AppStart.BuildContainer(new LoggerConfiguration().CreateLogger(), new WindowManager()));
             await api.Login();
             var hub = new ViewModelBase();
             var unit = new MathsSynchroExplainUnitViewModel { CourseType = 1, DoubleItemList = new BindableCollection<MathsSynchroExplainUnitGroupInfo> { new MathsSynchroExplainUnitGroupInfo() } };
@@ -45,7 +59,6 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task ResumedSessionKeepsTheTokenRenewedDuringTheStart()
         {
-            AppStart.UseContainer(AppStart.BuildContainer(new LoggerConfiguration().CreateLogger(), new WindowManager()));
             var uid = await api.Login();
             api.Server.Backend.ExpireToken(uid);
             AppConfigDataInfo.UserId = uid;
@@ -59,6 +72,48 @@ namespace ValdaTor.Tests
             var user = await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == uid);
             Assert.Equal(3, user.UserGradeId);
             Assert.Equal(api.Server.Backend.UserToken(uid), Common.DecryptString(0, user.UserToken));
+        }
+
+        // Leaving an account page after a change closes its window, which needs WPF at run time.
+        [Fact]
+        public async Task NicknameChangeIsKeptByTheServerAndTheUserRow()
+        {
+            var uid = await NewUser("13900000021");
+            await Record.ExceptionAsync(new ModifyAccountViewModel { NewNickName = " 新的昵称呀 ", FinishOpacity = 1 }.SubmitInfo);
+            Assert.Equal("新的昵称呀", (await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == uid)).UserName);
+        }
+
+        [Fact]
+        public async Task PasswordChangeNeedsTheCurrentPassword()
+        {
+            await NewUser("13900000022");
+            var vm = new ModifyPasswordViewModel { Password = "wrong1", NewPassword = "secret2", VerifyPassword = "secret2", FinishOpacity = 1 };
+            await vm.SubmitInfo();
+            Assert.True(vm.IsShowPasswordError);
+            vm.Password = "secret1";
+            await Record.ExceptionAsync(vm.SubmitInfo);
+            Assert.True(await CanLogin("13900000022", "secret2"));
+        }
+
+        [Fact]
+        public async Task PhoneRebindStoresTheNewNumber()
+        {
+            var uid = await NewUser("13900000023");
+            await UserService.ServiceInstance.SendValidateCode("13900000024", 4);
+            var vm = new ModifyPhoneViewModel { Mobile = "139****0023", NewMobile = "13900000024", ValidCode = api.Server.Backend.SmsCode("13900000024"), Password = "secret1", FinishOpacity = 1 };
+            await Record.ExceptionAsync(vm.SubmitInfo);
+            var user = await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == uid);
+            Assert.Equal("13900000024", Common.DecryptString(0, user.UserMobile, false));
+        }
+
+        [Fact]
+        public async Task RetrievedPasswordLogsIn()
+        {
+            await NewUser("13900000025");
+            await UserService.ServiceInstance.SendValidateCode("13900000025", 3);
+            var vm = new RetrievePasswordViewModel { Mobile = "13900000025", ValidCode = api.Server.Backend.SmsCode("13900000025"), Password = "secret3", VerifyPassword = "secret3", FinishOpacity = 1 };
+            await Record.ExceptionAsync(vm.SubmitInfo);
+            Assert.True(await CanLogin("13900000025", "secret3"));
         }
     }
 }
