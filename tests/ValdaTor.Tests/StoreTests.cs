@@ -1,11 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
+using Caliburn.Micro;
 using RaldaVel;
 using RenraVex.Tables;
+using Serilog;
 using ShaneControl.DataBase;
+using ValdaTor;
 using Xunit;
 
 namespace ValdaTor.Tests
@@ -19,13 +21,10 @@ namespace ValdaTor.Tests
         public void Dispose() => Directory.Delete(folder, true);
 
         // The table instances the start registers under a mapping interface (what IoC.GetAll hands the contexts).
-        // (WPF types can't load here, so the scan keeps the types that did.)
         private static T[] Tables<T>()
         {
-            Type[] types;
-            try { types = typeof(UserInfoTable).Assembly.GetTypes(); }
-            catch (ReflectionTypeLoadException e) { types = e.Types; }
-            return types.Where(t => t != null && t.IsClass && typeof(T).IsAssignableFrom(t)).Select(t => (T)Activator.CreateInstance(t)).ToArray();
+            AppStart.UseContainer(AppStart.BuildContainer(new LoggerConfiguration().CreateLogger(), new WindowManager()));
+            return IoC.GetAll<T>().ToArray();
         }
 
         [Fact]
