@@ -35,7 +35,7 @@ namespace ValdaTor
                 Shutdown();
                 return;
             }
-            await IoC.Get<IWindowManager>().ShowWindowAsync(new MainViewModel());
+            await IoC.Get<IWindowManager>().ShowWindowAsync(new MainViewModel(), null, ViewModelBase.WindowSettings);
         }
 
         /// <summary>

@@ -207,7 +207,7 @@ namespace ValdaTor
             var oldWindows = Application.Current.Windows.OfType<Window>()
                 .Where(w => isOpenOldWindowClose ? ShownType(w.DataContext) == ShownType(vm) : w == opener && !(vm is OtherContentViewModel))
                 .ToList();
-            var showing = IoC.Get<IWindowManager>().ShowWindowAsync(vm);
+            var showing = IoC.Get<IWindowManager>().ShowWindowAsync(vm, null, WindowSettings);
             var window = vm.CurrentWindow;
             if (window != null)
             {
@@ -220,6 +220,9 @@ namespace ValdaTor
             oldWindows.ForEach(w => w.Close());
             await showing;
         }
+
+        /// <summary>The program's windows have no system title bar: their views carry WindowTitleControl.</summary>
+        public static Dictionary<string, object> WindowSettings => new Dictionary<string, object> { ["WindowStyle"] = WindowStyle.None };
 
         public Task NavigationToMediaView(CourseMediaViewModel vm)
         {
