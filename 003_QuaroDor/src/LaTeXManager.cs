@@ -4,8 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.ExceptionServices;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows;
@@ -107,7 +105,7 @@ namespace QuaroDor
         private static string Formula(string latex) => (latex ?? "").Trim().Trim('$').Trim();
 
         private static string CachePath(string latex) =>
-            Path.Combine(CacheDirectory, Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(Formula(latex)))) + ".png");
+            Path.Combine(CacheDirectory, Formula(latex).MD5EncryptString() + ".png");
 
         private static void OnStaThread(Action action)
         {
