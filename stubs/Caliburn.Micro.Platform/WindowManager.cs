@@ -1,7 +1,6 @@
 // Stand-in for Caliburn.Micro's WPF IWindowManager / WindowManager: shows a view model's view in a window
 // (the view itself when it is a Window), binds it, activates the view model and closes it with the window.
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 
@@ -10,8 +9,6 @@ namespace Caliburn.Micro
     public interface IWindowManager
     {
         Task ShowWindowAsync(object rootModel, object context = null, IDictionary<string, object> settings = null);
-
-        Task<bool?> ShowDialogAsync(object rootModel, object context = null, IDictionary<string, object> settings = null);
     }
 
     public class WindowManager : IWindowManager
@@ -24,17 +21,6 @@ namespace Caliburn.Micro
             {
                 await activate.ActivateAsync();
             }
-        }
-
-        public async Task<bool?> ShowDialogAsync(object rootModel, object context = null, IDictionary<string, object> settings = null)
-        {
-            var window = CreateWindow(rootModel, context, settings);
-            window.Owner = Application.Current?.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive && w != window);
-            if (rootModel is IActivate activate)
-            {
-                await activate.ActivateAsync();
-            }
-            return window.ShowDialog();
         }
 
         protected virtual Window CreateWindow(object rootModel, object context, IDictionary<string, object> settings)
