@@ -8,15 +8,9 @@ namespace ShaneControl.Service
         public UpDownProgressEventArgs(int percent, long currentBytes, long totalBytes)
         {
             ProgressPercentage = percent;
-            CurrentBytes = currentBytes;
-            TotalBytes = totalBytes;
         }
 
         // 0-100; -1 marks a failed transfer.
         public double ProgressPercentage { get; }
-
-        public long CurrentBytes { get; }
-
-        public long TotalBytes { get; }
     }
 }
