@@ -17,15 +17,8 @@ namespace ReviewInfo
         public String UserId { get; set; }
     }
 
-    /// <summary>
-    /// 录音格式：16kHz 单声道 16 位 WAV
-    /// </summary>
     public class ReviewAudioInfo
     {
-        public String AudioType { get; set; } = "wav";
-        public Int32 SampleRate { get; set; } = 16000;
-        public Int32 Channel { get; set; } = 1;
-        public Int32 SampleBytes { get; set; } = 2;
     }
 
     public class ReviewRequestInfo
