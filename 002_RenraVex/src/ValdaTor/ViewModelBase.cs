@@ -142,7 +142,6 @@ namespace ValdaTor
 
         public virtual void TrialVIP()
         {
-            Host.VIPCountPrompt = null;
         }
 
         public virtual void VIPCountOperate(bool isTrial)
