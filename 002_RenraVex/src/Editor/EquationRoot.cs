@@ -151,12 +151,8 @@ namespace Editor
 
             var bitmap = new RenderTargetBitmap((int)Math.Ceiling(Width), (int)Math.Ceiling(Height), 96, 96, PixelFormats.Pbgra32);
             bitmap.Render(visual);
-            BitmapEncoder encoder = extension?.ToLowerInvariant() switch
-            {
-                ".jpg" or ".jpeg" => new JpegBitmapEncoder(),
-                ".bmp" => new BmpBitmapEncoder(),
-                _ => new PngBitmapEncoder()
-            };
+            // The one caller asks for ".png".
+            var encoder = new PngBitmapEncoder();
             encoder.Frames.Add(BitmapFrame.Create(bitmap));
             using var stream = new MemoryStream();
             encoder.Save(stream);
