@@ -7,6 +7,9 @@ using QuaroDor;
 using QuaveNex.ViewModels;
 using RaldaVel;
 using RenraVex;
+using Serilog;
+using SharpCompress.Common;
+using SharpCompress.Writers;
 using ValdaTor.ViewModels;
 using Xunit;
 
@@ -51,6 +54,52 @@ namespace ValdaTor.Tests
             await vm.StartDownloadClick();
 
             Assert.Equal("", vm.LoadingText);
+        }
+
+        // The reader downloads the next book (a 7z holding its database file) before opening it; the book's
+        // tile is then marked downloaded, so it is not fetched again.
+        [Fact]
+        public async Task PictureBookReader_NextBookIsMarkedDownloaded()
+        {
+            AppStart.UseContainer(AppStart.BuildContainer(new LoggerConfiguration().CreateLogger(), new WindowManager()));
+            const int id = 90731;
+            var zip = Path.Combine(api.Dir, "oss", "books", "pb", id + ".7z");
+            Directory.CreateDirectory(Path.GetDirectoryName(zip));
+            using (var file = File.Create(zip))
+            using (var writer = WriterFactory.OpenWriter(file, ArchiveType.SevenZip, new WriterOptions(CompressionType.LZMA)))
+                writer.Write(Common.MD5EncryptString(id + ""), new MemoryStream(new byte[0]));
+            var next = new EnglishPictureBookInfoEx { BookInfo = new EnglishPictureBookInfo { Id = id, Download = api.Server.BaseUrl + "pb/" + id + ".7z" } };
+            var reader = new EnglishPictureBookDetailViewModel { PictureBookId = 1, NextBookInfo = next };
+
+            await reader.NextBookPlay();
+
+            Assert.Equal((true, false, 0), (next.IsDownloadBook, next.IsShowDownloadBook, next.PercentValue));
+            Assert.Equal(id, reader.PictureBookId);
+        }
+
+        // A paid programme's audition lesson, let through by the programme page, plays for a non-VIP user;
+        // another paid lesson picked in the player's list asks for VIP.
+        [Fact]
+        public async Task ProgrammePlayer_AuditionLessonPlays_OtherPaidLessonAsksForVip()
+        {
+            AppStart.UseContainer(AppStart.BuildContainer(new LoggerConfiguration().CreateLogger(), new WindowManager()));
+            await api.Login();
+            AppConfigDataInfo.UserIsVIP = false;
+            var list = new BindableCollection<PlayerListContentInfo>
+            {
+                new PlayerListContentInfo { MediaId = 1, MediaPlayUrl = api.Server.BaseUrl + "1.mp3", IsWantPay = true },
+                new PlayerListContentInfo { MediaId = 2, MediaPlayUrl = api.Server.BaseUrl + "2.mp3", IsWantPay = true },
+            };
+            var host = new ViewModelBase();
+            await ((IActivate)host).ActivateAsync();
+            var player = new CourseMediaViewModel { MediaId = 1, PlayList = list };
+            await host.NavigationToView(player);
+
+            Assert.Equal(list[0].MediaPlayUrl, player.MediaPlayUrl);
+            Assert.False(host.IsShowVIPPrompt);
+            await player.SelectedMediaInfo(list[1]);
+            Assert.Equal(list[0].MediaPlayUrl, player.MediaPlayUrl);
+            Assert.True(host.IsShowVIPPrompt);
         }
     }
 }

@@ -55,7 +55,7 @@ namespace ValdaTor
                     return false;
                 }
                 string b64(string s) => Convert.ToBase64String(Encoding.UTF8.GetBytes(s ?? ""));
-                Process.Start(updater, string.Join(" ", "update", b64(exePath), b64(oldVer), b64(newVer), b64(info["description"]?.ToString()), b64(info["url"]?.ToString())));
+                Process.Start(updater, new[] { "update", b64(exePath), b64(oldVer), b64(newVer), b64(info["description"]?.ToString()), b64(info["url"]?.ToString()) });
                 return true;
             }
             catch (Exception ex)

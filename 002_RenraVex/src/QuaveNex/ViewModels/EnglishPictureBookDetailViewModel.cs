@@ -168,16 +168,15 @@ namespace QuaveNex.ViewModels
                     info.BookInfo.Id.ToString(), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PictureBook"), new EventHandler<UpDownProgressEventArgs>((s, e) =>
                       {
                           info.PercentValue = (int)e.ProgressPercentage;
-                          // The book is marked downloaded only when progress reaches exactly 100.
-                          // At that point the progress is reset to 0 so the bar does not stay
-                          // full.
-                          if (info.PercentValue == 100)
-                          {
-                              info.PercentValue = 0;
-                              info.IsShowDownloadBook = false;
-                              info.IsDownloadBook = true;
-                          }
                       }), true, "");
+                // The book is marked downloaded once its unpacked database file exists. The progress
+                // is then reset to 0 so the bar does not stay full.
+                if (EnglishPictureBookListViewModel.CheckLocalIsDownloadBook(info.BookInfo.Id))
+                {
+                    info.PercentValue = 0;
+                    info.IsShowDownloadBook = false;
+                    info.IsDownloadBook = true;
+                }
                 // The mask is cleared only when the download completes normally. If the download
                 // throws, the mask stays up.
                 IsShowMask = false;

@@ -110,7 +110,7 @@ namespace QuaveNex.ViewModels
         /// </summary>
         /// <param name="id">绘本编号</param>
         /// <returns></returns>
-        public bool CheckLocalIsDownloadBook(int id)
+        public static bool CheckLocalIsDownloadBook(int id)
         {
             // The folder is created here if absent, so the first check on a fresh install also
             // prepares the download target.

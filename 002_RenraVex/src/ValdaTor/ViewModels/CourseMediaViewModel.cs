@@ -75,16 +75,21 @@ namespace ValdaTor.ViewModels
             set => Set(ref isClose, value);
         }
 
-        /// <summary>Plays an article of the list; a paid one needs VIP.</summary>
-        public async Task SelectedMediaInfo(PlayerListContentInfo info)
+        /// <summary>Plays an article picked in the list; a paid one needs VIP.</summary>
+        public Task SelectedMediaInfo(PlayerListContentInfo info)
+        {
+            if (info?.IsWantPay == true && !AppConfigDataInfo.UserIsVIP)
+            {
+                ShowVIPPrompt();
+                return Task.CompletedTask;
+            }
+            return PlayMediaInfo(info);
+        }
+
+        private async Task PlayMediaInfo(PlayerListContentInfo info)
         {
             if (info == null)
             {
-                return;
-            }
-            if (info.IsWantPay && !AppConfigDataInfo.UserIsVIP)
-            {
-                ShowVIPPrompt();
                 return;
             }
             PlayList.ForEach(p => p.IsPlaying = p == info);
@@ -131,9 +136,10 @@ namespace ValdaTor.ViewModels
             }
         }
 
+        /// <summary>The opening page already let its lesson through (a paid programme's audition lesson too).</summary>
         protected override Task OnInitialize()
         {
-            return SelectedMediaInfo(PlayList?.FirstOrDefault(p => p.MediaId == MediaId) ?? PlayList?.FirstOrDefault());
+            return PlayMediaInfo(PlayList?.FirstOrDefault(p => p.MediaId == MediaId) ?? PlayList?.FirstOrDefault());
         }
 
         /// <summary>Back hides the window and shows the main one; the main window's now-playing shows it again.</summary>
