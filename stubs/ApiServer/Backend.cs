@@ -1,6 +1,6 @@
 // Stand-in for the backend's DataRequest methods: accounts (and their changes), SMS codes, tokens, VIP and orders (unpaid
-// until a test says otherwise), comments (list, write, reply, praise, delete) and test logs; every other Method is answered
-// from data/methods/<Method>.json.
+// until a test says otherwise; a paid VIP order extends the buyer's VIP), comments (list, write, reply, praise, delete),
+// programme comments, each user's textbook shelf and test logs; every other Method is answered from data/methods/<Method>.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,8 +15,11 @@ namespace ApiServer
         private readonly object gate = new object();
         private readonly List<User> users;
         private readonly Dictionary<string, string> smsCodes = new Dictionary<string, string>();
-        private readonly Dictionary<string, int> orders = new Dictionary<string, int>();
+        private readonly Dictionary<string, Order> orders = new Dictionary<string, Order>();
         private readonly List<JObject> comments = new List<JObject>();
+        private readonly List<JObject> programComments = new List<JObject>();
+        private readonly HashSet<(int comment, int uid)> programPraises = new HashSet<(int comment, int uid)>();
+        private readonly Dictionary<int, List<JObject>> shelves = new Dictionary<int, List<JObject>>();
         private readonly List<JObject> testLogs = new List<JObject>();
         private int replyCount;
         private readonly Random random = new Random();
@@ -33,9 +36,22 @@ namespace ApiServer
 
         public string SmsCode(string mobile) { lock (gate) return smsCodes.GetValueOrDefault(mobile); }
 
-        public void SetVip(int uid, long endTime) { lock (gate) users.First(u => u.Uid == uid).VipEnd = endTime; }
-
-        public void SetOrderPaid(string orderId) { lock (gate) orders[orderId] = 1; }
+        // A paid VIP order extends the buyer's VIP end by the months of its price (one month where the price is not known).
+        public void SetOrderPaid(string orderId)
+        {
+            lock (gate)
+            {
+                var order = orders[orderId];
+                order.Status = 1;
+                var buyer = users.FirstOrDefault(u => u.Uid == order.Uid);
+                if (order.IsVip && buyer != null)
+                {
+                    var price = (Seed("customer_getvippricelist")?["Data"]?["price_list"] as JArray)?.FirstOrDefault(p => (int)p["id"] == order.PriceId);
+                    var from = DateTimeOffset.FromUnixTimeSeconds(Math.Max(buyer.VipEnd, DateTimeOffset.Now.ToUnixTimeSeconds()));
+                    buyer.VipEnd = from.AddMonths((int?)price?["months"] ?? 1).ToUnixTimeSeconds();
+                }
+            }
+        }
 
         public void ExpireToken(int uid) { lock (gate) users.First(u => u.Uid == uid).Token = null; }
 
@@ -87,10 +103,11 @@ namespace ApiServer
                         resp["Data"] = new JObject { ["is_vip"] = vip ? 1 : 0, ["end_time"] = vip ? user.VipEnd : 0 };
                         return resp;
                     case "customer_getorderstatus":
-                        resp["Data"] = new JObject { ["order_id"] = para["order_id"], ["status"] = orders.GetValueOrDefault((string)para["order_id"] ?? "") };
+                        resp["Data"] = new JObject { ["order_id"] = para["order_id"], ["status"] = orders.GetValueOrDefault((string)para["order_id"] ?? "")?.Status ?? 0 };
                         return resp;
                     case "customer_getalipayorderinfo":
-                        var orderId = NewOrder();
+                        // A VIP order is sent with no product (from_id 0) and its price as privilege_id.
+                        var orderId = NewOrder(user?.Uid ?? 0, (int?)para["from_id"] == 0, (int?)para["privilege_id"] ?? 0);
                         resp["Data"] = new JObject { ["order_id"] = orderId, ["request_string"] = $"{BaseUrl}orders/alipay/{orderId}" };
                         return resp;
                     case "customer_getststoken":
@@ -139,13 +156,23 @@ namespace ApiServer
                     case "comment_reply":
                         return CommentAction(resp, method, para, user);
                     case "comment_commentlist":
-                        var found = comments.Where(c => (string)c["from_id"] == (string)para["from_id"] && (int)c["type_flag"] == (int)para["type_flag"] && c["delete_flag"] == null).Reverse().ToList();
-                        int index = (int?)para["PageIndex"] ?? 1, size = (int?)para["PageSize"] ?? 20;
-                        resp["PageIndex"] = index;
-                        resp["PageSize"] = size;
-                        resp["PageCount"] = (found.Count + size - 1) / size;
-                        resp["Data"] = new JArray(found.Skip((index - 1) * size).Take(size));
+                        return Page(resp, para, comments.Where(c => (string)c["from_id"] == (string)para["from_id"] && (int)c["type_flag"] == (int)para["type_flag"] && c["delete_flag"] == null).Reverse());
+                    case "v9_news_categorycomment":
+                        return AddProgramComment(resp, para, user);
+                    case "v9_news_categorycommentlist":
+                        return Page(resp, para, programComments.Where(c => (int)c["catid"] == (int)para["catid"]).Reverse()
+                            .Select(c => new JObject(c) { ["ispraise"] = programPraises.Contains(((int)c["id"], user?.Uid ?? 0)) ? 1 : 0 }));
+                    case "v9_news_commentpraise":
+                        var praised = programComments.FirstOrDefault(c => (int)c["id"] == (int?)para["id"]);
+                        if (user == null || praised == null)
+                            return Fail(resp, "40004", "没有找到评论");
+                        if (!programPraises.Add(((int)praised["id"], user.Uid)))
+                            return Fail(resp, "40005", "已经点过赞了");
+                        praised["praisecount"] = (int)praised["praisecount"] + 1;
+                        resp["Msg"] = "点赞成功";
                         return resp;
+                    case "text_read_syncourselistreturn":
+                        return SyncShelf(resp, para, user);
                     case "text_read_setsyntestlog":
                         return AddTestLogs(resp, para, user);
                 }
@@ -159,13 +186,22 @@ namespace ApiServer
             }
         }
 
+        // path: orders/wechat[vip]<desktop|uwp>/<price or product id>/<uid>/<type>; pay_url is the order's QR image.
         public JObject CreateWeixinOrder(string path)
         {
             lock (gate)
             {
-                var orderId = NewOrder();
-                return new JObject { ["Code"] = "200", ["Msg"] = "", ["Data"] = new JObject { ["order_id"] = orderId, ["pay_url"] = $"{BaseUrl}{path}?order_id={orderId}" } };
+                var parts = path.Split('/');
+                var orderId = NewOrder(int.Parse(parts[3]), parts[1].StartsWith("wechatvip"), int.Parse(parts[2]));
+                return new JObject { ["Code"] = "200", ["Msg"] = "", ["Data"] = new JObject { ["order_id"] = orderId, ["pay_url"] = $"{BaseUrl}orders/qr/{orderId}.png" } };
             }
+        }
+
+        // The objects the OSS stand-in stored, under VALDATOR_OSS_DIR/<bucket>/<key>; null when none holds the key.
+        public static string OssFile(string key)
+        {
+            var oss = Environment.GetEnvironmentVariable("VALDATOR_OSS_DIR");
+            return Directory.Exists(oss) ? Directory.GetDirectories(oss).Select(d => Path.Combine(d, key)).FirstOrDefault(File.Exists) : null;
         }
 
         private JObject Login(JObject resp, JObject para)
@@ -216,12 +252,15 @@ namespace ApiServer
         private JObject LoggedIn(JObject resp, User user)
         {
             NewSession(user);
+            // The avatar the personal centre uploaded, under its key for the user's id (000/01/23/45 for 12345).
+            var id = $"{Math.Abs(user.Uid):d9}";
+            var avatar = $"data/avatar/{id[..3]}/{id.Substring(3, 2)}/{id.Substring(5, 2)}/{id.Substring(7, 2)}_avatar_big.jpg";
             resp["Msg"] = "登录成功";
             resp["Token"] = Crypto.Encrypt(user.Token);
             resp["Data"] = new JObject
             {
                 ["uid"] = user.Uid, ["username"] = user.UserName, ["mobile"] = user.Mobile, ["email"] = user.Email ?? "",
-                ["ispassword"] = string.IsNullOrEmpty(user.Password) ? "0" : "1", ["icon"] = "", ["key"] = Crypto.Encrypt(user.Key),
+                ["ispassword"] = string.IsNullOrEmpty(user.Password) ? "0" : "1", ["icon"] = OssFile(avatar) == null ? "" : BaseUrl + avatar, ["key"] = Crypto.Encrypt(user.Key),
             };
             return resp;
         }
@@ -268,6 +307,42 @@ namespace ApiServer
             return resp;
         }
 
+        // A reply (typeflag 1) carries the comment it answers.
+        private JObject AddProgramComment(JObject resp, JObject para, User user)
+        {
+            if (user == null)
+                return Fail(resp, "50003", "请先登录");
+            var to = programComments.FirstOrDefault(c => c["id"].ToString() == (string)para["replyid"]);
+            var item = new JObject
+            {
+                ["id"] = programComments.Count + 1, ["catid"] = para["catid"], ["userid"] = user.Uid, ["username"] = (string)para["username"] ?? user.UserName,
+                ["content"] = para["content"], ["typeflag"] = para["typeflag"]?.ToString(), ["replyid"] = to?["id"] ?? 0, ["reply"] = to?.DeepClone(),
+                ["dateline"] = DateTimeOffset.Now.ToUnixTimeSeconds(), ["praisecount"] = 0,
+            };
+            programComments.Add(item);
+            resp["Msg"] = "评论成功";
+            resp["Data"] = item;
+            return resp;
+        }
+
+        // The user's textbooks: the changes (action_flag 2 removes, otherwise adds or re-sorts) apply in order, then the
+        // list is answered with each course as the catalogue has it.
+        private JObject SyncShelf(JObject resp, JObject para, User user)
+        {
+            if (user == null)
+                return Fail(resp, "50003", "请先登录");
+            var shelf = shelves.TryGetValue(user.Uid, out var kept) ? kept : shelves[user.Uid] = new List<JObject>();
+            foreach (JObject change in para["course_list"] as JArray ?? new JArray())
+            {
+                shelf.RemoveAll(c => (int)c["course_id"] == (int)change["course_id"]);
+                if ((int?)change["action_flag"] != 2)
+                    shelf.Add(change);
+            }
+            var catalogue = Seed("text_read_getcourselist")["Data"].SelectMany(g => g["course_list"]).ToList();
+            resp["Data"] = new JArray(shelf.Select(c => catalogue.FirstOrDefault(k => (int)k["course_id"] == (int)c["course_id"]) is JObject course ? new JObject(course) { ["sort_id"] = c["sort_id"] } : null).Where(c => c != null));
+            return resp;
+        }
+
         // Each log is ranked against the earlier logs of the same unit: "info" is the share of them it beats.
         private JObject AddTestLogs(JObject resp, JObject para, User user)
         {
@@ -281,6 +356,17 @@ namespace ApiServer
                 results.Add(new JObject { ["sid"] = testLogs.Count.ToString(), ["info"] = beaten, ["username"] = user?.UserName });
             }
             resp["Data"] = results;
+            return resp;
+        }
+
+        private static JObject Page(JObject resp, JObject para, IEnumerable<JObject> found)
+        {
+            var list = found.ToList();
+            int index = (int?)para["PageIndex"] ?? 1, size = (int?)para["PageSize"] ?? 20;
+            resp["PageIndex"] = index;
+            resp["PageSize"] = size;
+            resp["PageCount"] = (list.Count + size - 1) / size;
+            resp["Data"] = new JArray(list.Skip((index - 1) * size).Take(size));
             return resp;
         }
 
@@ -310,14 +396,22 @@ namespace ApiServer
             user.Token = NewSecret();
         }
 
-        private string NewOrder()
+        private string NewOrder(int uid, bool isVip, int priceId)
         {
             var id = DateTime.Now.ToString("yyyyMMddHHmmss") + random.Next(1000, 10000);
-            orders[id] = 0;
+            orders[id] = new Order { Uid = uid, IsVip = isVip, PriceId = priceId };
             return id;
         }
 
         private static string NewSecret() => Guid.NewGuid().ToString("N");
+
+        private class Order
+        {
+            public int Uid { get; set; }
+            public bool IsVip { get; set; }
+            public int PriceId { get; set; }
+            public int Status { get; set; }
+        }
 
         private class User
         {

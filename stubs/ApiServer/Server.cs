@@ -1,5 +1,6 @@
 // Stand-in for the backend server the RaldaVel services call: POST app/mobile/index.php (DataRequest by Method),
-// the speech scoring POST /eval/mp3, the pay QR GET /orders/..., and static/media files (update_pc.json, media).
+// the speech scoring POST /eval/mp3, the WeChat pay order GET /orders/wechat... and its QR image, and static/media files
+// (update_pc.json, media).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +10,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
+using QRCoder;
 
 namespace ApiServer
 {
@@ -76,6 +78,9 @@ namespace ApiServer
                 }
                 else if (path.StartsWith("orders/wechat"))
                     Send(ctx, 200, Backend.CreateWeixinOrder(path).ToString());
+                // The cashier's QR: the order's pay link, which nothing here pays.
+                else if (path.StartsWith("orders/qr/"))
+                    Send(ctx, 200, PngByteQRCodeHelper.GetQRCode($"{BaseUrl}orders/weixin/{Path.GetFileNameWithoutExtension(path)}", QRCodeGenerator.ECCLevel.M, 10), "image/png");
                 else
                     SendFile(ctx, path);
             }
@@ -94,12 +99,11 @@ namespace ApiServer
             return body.Split('&').Select(p => WebUtility.UrlDecode(p.Substring(p.IndexOf('=') + 1))).First(v => v.TrimStart().StartsWith("{"));
         }
 
-        // Seed files first, then the objects the OSS stand-in stored (VALDATOR_OSS_DIR/<bucket>/<key>), under their key.
+        // Seed files first, then the objects the OSS stand-in stored, under their key.
         private void SendFile(HttpListenerContext ctx, string path)
         {
-            var oss = Environment.GetEnvironmentVariable("VALDATOR_OSS_DIR");
-            var file = new[] { Path.Combine(Backend.DataDir, "files") }.Concat(Directory.Exists(oss) ? Directory.GetDirectories(oss) : Array.Empty<string>())
-                .Select(d => Path.Combine(d, path)).FirstOrDefault(File.Exists);
+            var seed = Path.Combine(Backend.DataDir, "files", path);
+            var file = File.Exists(seed) ? seed : Backend.OssFile(path);
             if (file == null)
             {
                 Send(ctx, 404, "not found");
@@ -121,11 +125,12 @@ namespace ApiServer
             ctx.Response.Close();
         }
 
-        private static void Send(HttpListenerContext ctx, int status, string text)
+        private static void Send(HttpListenerContext ctx, int status, string text) => Send(ctx, status, Encoding.UTF8.GetBytes(text), "application/json; charset=utf-8");
+
+        private static void Send(HttpListenerContext ctx, int status, byte[] bytes, string contentType)
         {
-            var bytes = Encoding.UTF8.GetBytes(text);
             ctx.Response.StatusCode = status;
-            ctx.Response.ContentType = "application/json; charset=utf-8";
+            ctx.Response.ContentType = contentType;
             ctx.Response.ContentLength64 = bytes.Length;
             ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
             ctx.Response.Close();

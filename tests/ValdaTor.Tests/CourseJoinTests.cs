@@ -56,6 +56,21 @@ namespace ValdaTor.Tests
             Assert.Equal("", vm.LoadingText);
         }
 
+        // A comment written on a programme (its first) is in the list the programme page loads next time.
+        [Fact]
+        public async Task ProgrammeComment_WrittenIsInTheNextList()
+        {
+            AppStart.UseContainer(AppStart.BuildContainer(new LoggerConfiguration().CreateLogger(), new WindowManager()));
+            await api.Login();
+            var page = new ProgramDetailViewModel { ProgramId = 4711, ProgramDetailType = 1, CommentContent = "好节目" };
+            await page.PublishComment();
+            Assert.Equal("好节目", page.CommentList.Single().CommentInfo.CommentContent);
+
+            var again = new ProgramDetailViewModel { ProgramId = 4711, ProgramDetailType = 1 };
+            await ((IActivate)again).ActivateAsync();
+            Assert.Equal("好节目", again.CommentList.Single().CommentInfo.CommentContent);
+        }
+
         // The reader downloads the next book (a 7z holding its database file) before opening it; the book's
         // tile is then marked downloaded, so it is not fetched again.
         [Fact]

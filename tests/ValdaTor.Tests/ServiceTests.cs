@@ -77,19 +77,23 @@ namespace ValdaTor.Tests
             Assert.Equal("200", (await UserService.ServiceInstance.CheckIsVIP()).Code);
         }
 
+        // A WeChat order for the 12-month VIP price: unpaid until the server is told; once paid, the cashier's check
+        // stores the user's VIP and its end in the user row.
         [Fact]
-        public async Task VipAndPayment_NotVipAndUnpaidUntilTheServerIsTold()
+        public async Task VipOrder_UnpaidUntilTheServerIsTold_PaidMakesTheUserVip()
         {
-            var uid = await api.Login();
-            Assert.Equal(0, (int)(await UserService.ServiceInstance.CheckIsVIP()).Data["is_vip"]);
-            api.Server.Backend.SetVip(uid, DateTimeOffset.Now.AddDays(30).ToUnixTimeSeconds());
-            Assert.Equal(1, (int)(await UserService.ServiceInstance.CheckIsVIP()).Data["is_vip"]);
-
-            var order = await UserService.ServiceInstance.GetUserWeixinPayQrCode(2, 1, uid);
+            var uid = AppConfigDataInfo.UserId = await api.Login();
+            var vm = new ValdaTor.ViewModelBase();
+            var order = await UserService.ServiceInstance.GetUserWeixinPayQrCode(2, 2, uid);
             Assert.StartsWith(api.Server.BaseUrl, order.Data.PayQrCodeUrl);
-            Assert.False(await UserService.ServiceInstance.GetOrderPayIsSuccess(order.Data.OrderId));
+            Assert.False(await vm.CheckPayIsSuccess(order.Data.OrderId, null));
+            Assert.Equal(0, (int)(await UserService.ServiceInstance.CheckIsVIP()).Data["is_vip"]);
+
             api.Server.Backend.SetOrderPaid(order.Data.OrderId);
-            Assert.True(await UserService.ServiceInstance.GetOrderPayIsSuccess(order.Data.OrderId));
+            Assert.True(await vm.CheckPayIsSuccess(order.Data.OrderId, null));
+            var user = await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == uid);
+            Assert.True(user.UserIsVIP);
+            Assert.Equal(DateTime.Now.AddMonths(12).Date, DateTimeOffset.FromUnixTimeSeconds(user.VIPTime).LocalDateTime.Date);
         }
 
         [Fact]
@@ -114,14 +118,17 @@ namespace ValdaTor.Tests
             Assert.Empty((await CourseService.ServiceInstance.GetCourseCommentList(55, 11, 1)).Data);
         }
 
+        // The avatar goes up under the user's key (uid 10001) and is the user's head image after the next login.
         [Fact]
         public async Task Files_UploadToOssAndDownloadWithProgress()
         {
             await api.Login();
             var bytes = Enumerable.Range(0, 100000).Select(i => (byte)i).ToArray();
-            var url = await FileService.ServiceInstance.FileUpload(1, "data/avatar/1_avatar_big.jpg", new MemoryStream(bytes));
-            Assert.Equal(api.Server.BaseUrl + "data/avatar/1_avatar_big.jpg", url);
-            Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(api.Dir, "oss", "picbucket", "data", "avatar", "1_avatar_big.jpg")));
+            var url = await FileService.ServiceInstance.FileUpload(1, "data/avatar/000/01/00/01_avatar_big.jpg", new MemoryStream(bytes));
+            Assert.Equal(api.Server.BaseUrl + "data/avatar/000/01/00/01_avatar_big.jpg", url);
+            Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(api.Dir, "oss", "picbucket", "data", "avatar", "000", "01", "00", "01_avatar_big.jpg")));
+            var uid = await api.Login();
+            Assert.Equal(url, (await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == uid)).UserHeadImage);
 
             var percents = new List<double>();
             var dir = Path.Combine(api.Dir, "down");

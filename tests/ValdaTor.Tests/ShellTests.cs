@@ -1,8 +1,10 @@
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Caliburn.Micro;
 using QuaroDor;
+using QuaveNex.ViewModels;
 using RaldaVel;
 using RenraVex;
 using RenraVex.Tables;
@@ -72,6 +74,21 @@ namespace ValdaTor.Tests
             var user = await UserDBContext.Instance.GetEntityByWhere<UserInfoTable>(p => p.UserId == uid);
             Assert.Equal(3, user.UserGradeId);
             Assert.Equal(api.Server.Backend.UserToken(uid), Common.DecryptString(0, user.UserToken));
+        }
+
+        // An added textbook is kept for the server (leaving the add page then needs WPF); the shelf's sync sends it and
+        // shows the server's list, so it is on the shelf of a computer that has no row for it.
+        [Fact]
+        public async Task TextbookAddedIsOnTheShelfAfterASync()
+        {
+            await NewUser("13900000026");
+            await Record.ExceptionAsync(() => new AddCourseViewModel().SelectedCourseBook(new CourseInfoEx { CourseId = 1001, CourseName = "英语三年级上册", DownloadUrl = "" }));
+            foreach (var row in await UserDBContext.Instance.GetAllEntity<CourseTable>())
+                await UserDBContext.Instance.DeleteEntity(row);
+
+            var shelf = new TextBookManagerViewModel();
+            await ((IActivate)shelf).ActivateAsync();
+            Assert.Equal("(PEP 3A)", shelf.CourseList.Single(c => c.CourseId == 1001).CourseShortName);
         }
 
         // Leaving an account page after a change closes its window, which needs WPF at run time.

@@ -498,7 +498,9 @@ namespace QuaveNex.ViewModels
 				if (result.Data != null)
 				{
 					// The new comment goes at the top of the list, ahead of loaded pages.
-					CommentList.Insert(0, new ProgramCommentInfoEx
+					// The first comment of a programme starts the list.
+					IsExistsCommentList = true;
+					(CommentList ??= new Caliburn.Micro.BindableCollection<ProgramCommentInfoEx>()).Insert(0, new ProgramCommentInfoEx
 					{
 						CommentInfo = result.Data,
 						CommentDate = result.Data.CommentTime.ToCalculateTime(),

@@ -187,7 +187,9 @@ namespace ValdaTor.ViewModels
                 {
                     // The new comment goes to the top of the list and is mapped the same way
                     // LoadProgramCommentList maps server comments.
-                    CommentList.Insert(0, new ProgramCommentInfoEx
+                    // The first comment of a programme starts the list.
+                    IsExistsCommentList = true;
+                    (CommentList ??= new BindableCollection<ProgramCommentInfoEx>()).Insert(0, new ProgramCommentInfoEx
                     {
                         CommentInfo = data.Data,
                         CommentDate = data.Data.CommentTime.ToCalculateTime(),
