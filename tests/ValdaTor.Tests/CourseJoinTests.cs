@@ -20,7 +20,11 @@ namespace ValdaTor.Tests
     {
         private readonly ApiServerFixture api;
 
-        public CourseJoinTests(ApiServerFixture api) => this.api = api;
+        public CourseJoinTests(ApiServerFixture api)
+        {
+            this.api = api;
+            AppStart.UseContainer(AppStart.BuildContainer(new LoggerConfiguration().CreateLogger(), new WindowManager()));
+        }
 
         [Fact]
         public async Task ScoredReading_ColoursTheLastSentenceByItsScore()
@@ -60,7 +64,6 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task ProgrammeComment_WrittenIsInTheNextList()
         {
-            AppStart.UseContainer(AppStart.BuildContainer(new LoggerConfiguration().CreateLogger(), new WindowManager()));
             await api.Login();
             var page = new ProgramDetailViewModel { ProgramId = 4711, ProgramDetailType = 1, CommentContent = "好节目" };
             await page.PublishComment();
@@ -76,7 +79,6 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task PictureBookReader_NextBookIsMarkedDownloaded()
         {
-            AppStart.UseContainer(AppStart.BuildContainer(new LoggerConfiguration().CreateLogger(), new WindowManager()));
             const int id = 90731;
             var zip = Path.Combine(api.Dir, "oss", "books", "pb", id + ".7z");
             Directory.CreateDirectory(Path.GetDirectoryName(zip));
@@ -97,7 +99,6 @@ namespace ValdaTor.Tests
         [Fact]
         public async Task ProgrammePlayer_AuditionLessonPlays_OtherPaidLessonAsksForVip()
         {
-            AppStart.UseContainer(AppStart.BuildContainer(new LoggerConfiguration().CreateLogger(), new WindowManager()));
             await api.Login();
             AppConfigDataInfo.UserIsVIP = false;
             var list = new BindableCollection<PlayerListContentInfo>
