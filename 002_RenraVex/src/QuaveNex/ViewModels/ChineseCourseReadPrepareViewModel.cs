@@ -219,6 +219,10 @@ namespace QuaveNex.ViewModels
         public void CountTimeFinished()
         {
             IsShowCountTimer = false;
+            if (!IsStartRead)
+            {
+                return;
+            }
             // The recording length is the last sentence's end in whole seconds, rounded down, plus
             // one. For example, an end of 61500 ms gives 61 + 1 = 62 s. With no positive end the
             // total is 0, so the first timer tick finishes the recording.
@@ -298,6 +302,7 @@ namespace QuaveNex.ViewModels
                 // FinishedRecord runs, so it only stops the recorder. The page then stays open and
                 // the preview restarts.
                 RecordKeepTimer(true);
+                IsShowCountTimer = false;
                 IsStartRead = false;
                 FinishedRecord();
                 ResetVoice();
@@ -438,6 +443,7 @@ namespace QuaveNex.ViewModels
                 {
                     NotifyInfo("评测失败,请稍后重新评测");
                 }
+                IsStartRead = false;
             }
             LoadingOperate("");
         }
