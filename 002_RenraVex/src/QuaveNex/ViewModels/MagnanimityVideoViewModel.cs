@@ -34,6 +34,7 @@ namespace QuaveNex.ViewModels
 		private int cmtPageCount;
 		private string catImg;
 		private int replyId;
+		private string replyPrefix;
 		private bool isExistsList;
 		public bool IsExistsList
 		{
@@ -342,6 +343,8 @@ namespace QuaveNex.ViewModels
 		public async Task RetryPlayInfo()
 		{
 			ProgramBrief = "";
+			pageIndex = 1;
+			cmtPageIndex = 1;
 
 			PlayList?.Clear();
 			ResourcePlayList?.Clear();
@@ -474,10 +477,10 @@ namespace QuaveNex.ViewModels
 				return;
 			}
 
-			// The reply prefix set by SelectedCommentInfo ends in a colon. Any colon in the text
-			// makes the comment count as a reply, and only the text between the first and second
-			// colon is sent.
-			var strArr = CommentContent.Split(':');
+			// The reply prefix set by SelectedCommentInfo ends in a colon. Only text that starts
+			// with that prefix counts as a reply, and everything after the prefix is sent.
+			bool isReply = !string.IsNullOrEmpty(replyPrefix) && CommentContent.StartsWith(replyPrefix);
+			var strArr = isReply ? new[] { replyPrefix, CommentContent.Substring(replyPrefix.Length) } : new[] { CommentContent };
 
 			if (strArr.Length == 0)
 				return;
@@ -538,7 +541,8 @@ namespace QuaveNex.ViewModels
 			if (info != null)
 			{
 				replyId = info.CommentInfo.CommentId;
-				CommentContent = "回复" + info.CommentInfo.UserName + ":";
+				replyPrefix = "回复" + info.CommentInfo.UserName + ":";
+				CommentContent = replyPrefix;
 				IsShowCommentArea = true;
 			}
 		}
@@ -642,6 +646,7 @@ namespace QuaveNex.ViewModels
 
 			IsAllDataLoaded = false;
 
+			SelectionList?.Clear();
 			ResourcePlayList?.Clear();
 
 			IsDesc = !IsDesc;
