@@ -44,9 +44,9 @@ namespace QuaveNex.ViewModels
             if (res?.Data != null)
             {
                 // Finds the learner's position in the public list, and is -1 when the list is
-                // missing or the learner is not in it. MyRank is dereferenced here without a null
-                // check.
-                var myIndex = res.Data.RankList?.FindIndex(p => p.UserId == res.Data.MyRank.UserId) ?? -1;
+                // missing or the learner is not in it. It is also -1 when MyRank is
+                // missing.
+                var myIndex = res.Data.MyRank == null ? -1 : res.Data.RankList?.FindIndex(p => p.UserId == res.Data.MyRank.UserId) ?? -1;
                 RankList = new BindableCollection<HonorRankSortInfoEx>();
                 // The learner's own row always comes first, ahead of the full ranking, so the
                 // learner can appear twice.
