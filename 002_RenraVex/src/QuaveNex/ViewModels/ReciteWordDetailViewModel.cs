@@ -436,9 +436,9 @@ namespace QuaveNex.ViewModels
                     }
                     ErrorWordList = wordTopicList.GroupBy(p => p.Word).Select(w =>
                     {
-                        // SingleOrDefault throws if a word appears twice in the lookup set, and a
+                        // The first match is used if a word appears twice in the lookup set, and a
                         // word missing from it leaves word null and fails on the next line.
-                        var word = wList.SingleOrDefault(p => w.Key == p.Word);
+                        var word = wList.FirstOrDefault(p => w.Key == p.Word);
                         return new ErrorWordDataInfo
                         {
                             WordName = word.Word,
@@ -553,7 +553,7 @@ namespace QuaveNex.ViewModels
                         {
                             // A word already in the book keeps its stored mastery; only new words
                             // are added, with 1 for unknown and 2 for vague.
-                            if (wbList.SingleOrDefault(p => p.Word == item.WordName) == null)
+                            if (item.WordMastery != "掌握" && wbList.SingleOrDefault(p => p.Word == item.WordName) == null)
                             {
                                 wbList.Add(new ReciteWordBookCacheItemInfo
                                 {
@@ -791,8 +791,8 @@ namespace QuaveNex.ViewModels
 
         /// <summary>
         /// Returns 3 when nothing was wrong, 1 when every question on the word was wrong, 2
-        /// otherwise, and -1 when the word is not in this section. It assumes words marked IsBlack
-        /// get 6 questions and others 3.
+        /// otherwise, and -1 when the word is not in this section. It compares against the number
+        /// of questions the word had in this quiz.
         /// </summary>
         private int GetMastery(int wordId, int errorCount)
         {
@@ -801,7 +801,7 @@ namespace QuaveNex.ViewModels
             if (word != null)
             {
                 if (errorCount == 0) return 3;
-                return (word.IsBlack == 1 ? 6 : 3) == errorCount ? 1 : 2;
+                return wordTopicList.Count(p => p.WordId == wordId) == errorCount ? 1 : 2;
             }
             return -1;
         }
@@ -812,7 +812,7 @@ namespace QuaveNex.ViewModels
             {
                 WordId = g.Key.WordId,
                 Word = g.Key.Word,
-                Score = (int)(((100.0 / g.Count()).ChinaRound()) * g.Count(w => w.IsCorrect)),
+                Score = (int)((100.0 / g.Count()) * g.Count(w => w.IsCorrect)).ChinaRound(),
                 Level = GetMastery(g.Key.WordId, g.Count(w => !w.IsCorrect)),
                 ErrorType = GetErrorType(g.Where(p => !p.IsCorrect).Select(p => p.TopicType))
             });
@@ -1078,6 +1078,7 @@ namespace QuaveNex.ViewModels
                                     {
 
                                         var wbs = LoadErrorWordBeToldTopicInfo(errorList.Select(t => (t.Key, List: t.List.Where(l => l.Word == p.Word && new int[] { 4, 5, 6, 7, 8, 9 }.Contains(l.TopicType)))));
+                                        wbs.ForEach(w => { w.IsEnableSelected = true; w.IsSelectedAnswer = false; ClearOptionList(w.MeanOptionList); ClearOptionList(w.WordOptionList); ClearOptionList(w.PictureOptionList); });
                                         var rIndex = Enumerable.Range(0, wbs.Count()).OrderBy(o => Guid.NewGuid()).Select(t => t).First();
                                         // Within this branch Mastery is 2, so the random single
                                         // pick never applies and all old questions are kept.
@@ -1117,6 +1118,7 @@ namespace QuaveNex.ViewModels
                                     {
 
                                         var wbs = LoadErrorWordBeToldTopicInfo(errorList.Select(t => (t.Key, List: t.List.Where(l => l.Word == p.Word && new int[] { 10, 11, 12, 13, 14 }.Contains(l.TopicType)))));
+                                        wbs.ForEach(w => w.IsSpellAnswer = false);
                                         var rIndex = Enumerable.Range(0, wbs.Count()).OrderBy(o => Guid.NewGuid()).Select(t => t).First();
                                         topList.AddRange(wb?.Mastery == 1 ? wbs.Where((w, i) => i == rIndex) : wbs);
 
@@ -1180,6 +1182,7 @@ namespace QuaveNex.ViewModels
             TopicTotalCount = wordTopicList.Count;
             // Restores progress from a saved session by counting questions already answered.
             TopicIndex = wordTopicList.Count(p => p.IsAnswerTopic);
+            dtTime = DateTime.Now;
             await NextTopic();
             // The timer starts after the first question is shown, so the load time is not counted.
             dtTime = DateTime.Now;
