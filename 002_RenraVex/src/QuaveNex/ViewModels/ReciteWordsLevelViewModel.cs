@@ -309,7 +309,7 @@ namespace QuaveNex.ViewModels
                     {
                         var lId = message.LevelId + 1;
                         var levelRInfo = UnitList.SingleOrDefault(
-                            p => p.LevelRowList.SingleOrDefault(r => r.LeftLevelInfo?.LevelId == lId ||
+                            p => p.LevelRowList?.SingleOrDefault(r => r.LeftLevelInfo?.LevelId == lId ||
                                                                      r.CenterLevelInfo?.LevelId == lId ||
                                                                      r.RightLevelInfo?.LevelId == lId) != null)
                                                                      ?.LevelRowList?.SingleOrDefault(p =>
@@ -339,7 +339,7 @@ namespace QuaveNex.ViewModels
                 else if (message.IsFinishLevel)
                 {
                     var levelRInfo = UnitList.SingleOrDefault(
-                            p => p.LevelRowList.SingleOrDefault(r =>
+                            p => p.LevelRowList?.SingleOrDefault(r =>
                             r.LeftLevelInfo?.LevelId == message.LevelId ||
                             r.CenterLevelInfo?.LevelId == message.LevelId ||
                             r.RightLevelInfo?.LevelId == message.LevelId
@@ -369,7 +369,7 @@ namespace QuaveNex.ViewModels
 
                     var lId = message.LevelId + 1;
                     var dt = UnitList.SingleOrDefault(
-                         p => p.LevelRowList.SingleOrDefault(r =>
+                         p => p.LevelRowList?.SingleOrDefault(r =>
                          r.LeftLevelInfo?.LevelId == lId ||
                          r.CenterLevelInfo?.LevelId == lId ||
                          r.RightLevelInfo?.LevelId == lId
@@ -415,9 +415,12 @@ namespace QuaveNex.ViewModels
                         levelInfo.MyFlowerNum += message.LevelFlower;
                     }
 
-                    // The pass pointer is set to the finished level, and it decides which levels
+                    // The pass pointer only moves forward to the finished level, and it decides which levels
                     // CreateLevelInfo unlocks on the next load.
-                    levelInfo.PassLevelNum = message.LevelId;
+                    if (message.LevelId > levelInfo.PassLevelNum)
+                    {
+                        levelInfo.PassLevelNum = message.LevelId;
+                    }
                     MyFlower = levelInfo?.MyFlowerNum ?? 0;
                     // The data is persisted under the same key the sync reads, so the result
                     // survives until the next server download replaces it.
@@ -505,7 +508,7 @@ namespace QuaveNex.ViewModels
                     // The unit is found by the row's RowNo. RowNo is the unit's index plus one, so
                     // it is shared by every row of that unit.
                     var dt = UnitList.SingleOrDefault(
-                         p => p.LevelRowList.Count(r => 
+                         p => p.LevelRowList?.Count(r => 
                          r.RowNo == rInfo.RowNo
                          ) > 0);
 
@@ -652,6 +655,10 @@ namespace QuaveNex.ViewModels
                     foreach (var item in res1.Data.WordList)
                     {
                         var cl = dtWords.SingleOrDefault(p => p.WordId == item.WordId && dtWsec.SingleOrDefault(s => s.Type == 0 && p.SectionId == s.Id) != null);
+                        if (cl == null)
+                        {
+                            continue;
+                        }
 
                         wbList.Add(new ReciteWordBookCacheItemInfo()
                         {
@@ -733,7 +740,7 @@ namespace QuaveNex.ViewModels
                 var levelList = dtWords.GroupBy(p => p.UnitId).OrderBy(u => u.Key).Select(u => new
                 {
                     UnitId = u.Key,
-                    UnitName = dtWsec.SingleOrDefault(p => p.UnitId == u.Key)?.Section,
+                    UnitName = dtWsec.FirstOrDefault(p => p.UnitId == u.Key)?.Section,
                     List = u.GroupBy(p => new { p.SectionId, p.LevelId }).OrderByDescending(p => p.Key.LevelId).Select(p => (p.Key.SectionId, p.Key.LevelId, dtWsec.SingleOrDefault(w => w.Id == p.Key.SectionId)?.Type ?? -1))
                 });
 
