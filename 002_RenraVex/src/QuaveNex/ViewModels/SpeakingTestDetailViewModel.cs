@@ -268,11 +268,11 @@ namespace QuaveNex.ViewModels
                                             SentenceChinese = p.SentenceCn,
                                             Point = (int)p.SentenceScore,
                                             VoiceUrl = urlList[i],
-                                            DetailList = reviewResultList[i].ResultInfo.WordList.Select(w => new SpeakScoreResultDetailInfo
+                                            DetailList = reviewResultList[i]?.ResultInfo?.WordList?.Select(w => new SpeakScoreResultDetailInfo
                                             {
                                                 Word = w.Word.ReplaceAssignFormatString().Trim(),
                                                 Score = (int)(w.ScoreInfo.Overall).ChinaRound(0)
-                                            })?.ToList()
+                                            })?.ToList() ?? new List<SpeakScoreResultDetailInfo>()
                                         });
                                         i++;
                                     }
