@@ -316,8 +316,11 @@ namespace QuaveNex.ViewModels
                     }
                 }
 
-                // If no questions were found, hardTopicList stays empty and SetTestingTopicList
-                // builds no list, but the view still switches to the follow-up mode.
+                // If no questions were found, the view stays on the current result.
+                if (!(hardTopicList?.Count > 0))
+                {
+                    return;
+                }
                 TestType = 2;
                 TypeTitle = "巩固测试结果";
                 LastTestingText = "返回";
@@ -348,11 +351,12 @@ namespace QuaveNex.ViewModels
         /// <returns></returns>
         public async Task RePracite()
         {
-            // This name has no Hard prefix, so only the standard attempt's cache is cleared.
-            var fileName = $"LogSynchroTestingExam_{AppConfigDataInfo.CourseId}{UnitId}{SecUnitId}{UnitTypeId}";
+            // The Hard prefix follows the current mode, so the current attempt's cache is cleared.
+            var fileName = $"LogSynchroTestingExam_{(IsHardTesting ? "Hard" : "")}{AppConfigDataInfo.CourseId}{UnitId}{SecUnitId}{UnitTypeId}";
             await DeleteContentData(fileName);
 
             TopicList?.Clear();
+            TopicCurrentIndex = 0;
             IsShowResult = false;
 
             await LoadingDataOperateInfo(LoadTopicList(), "加载中");
@@ -516,11 +520,10 @@ namespace QuaveNex.ViewModels
 
                     foreach (var item in list)
                     {
-                        var fileName = $"LogSynchroTestingExam_{(IsHardTesting ? "Hard" : "")}{AppConfigDataInfo.CourseId}{item.TopUnitId}{item.TwoUnitId}{item.ThreeUnitId}";
-                        // The match uses the current TestType and the current Hard prefix for
-                        // every uploaded item, so only cached logs of the same exam type get
-                        // marked as sent and saved under that name.
-                        var log = testingExamLogList.SingleOrDefault(p => p.BookId == item.BookId && p.TwoUnitId == item.TwoUnitId && p.ThreeUnitId == item.ThreeUnitId && p.ExamType == TestType);
+                        var fileName = $"LogSynchroTestingExam_{(item.ExamType == 2 ? "Hard" : "")}{AppConfigDataInfo.CourseId}{item.TopUnitId}{item.TwoUnitId}{item.ThreeUnitId}";
+                        // The match uses each uploaded item's own exam type and Hard prefix, so
+                        // every cached log is marked as sent and saved under its own name.
+                        var log = testingExamLogList.SingleOrDefault(p => p.BookId == item.BookId && p.TwoUnitId == item.TwoUnitId && p.ThreeUnitId == item.ThreeUnitId && p.ExamType == item.ExamType);
                         if (log != null)
                         {
                             //标记已提交成功并保存超越百分比
@@ -558,10 +561,9 @@ namespace QuaveNex.ViewModels
                 var tInfo = testingExamCurrent.TestResultList?.SingleOrDefault(p => p.QuestionId == TopicList[TopicCurrentIndex]?.TopicId);
                 if (tInfo == null)
                 {
-                    // Per-question time is the total elapsed time minus the time on the last saved
-                    // record. The field is named UsedTime, but it holds a per-question value, so
-                    // the difference only works if the stored number is cumulative.
-                    tUseTime = testingExamCurrent.TestResultList?.LastOrDefault()?.UsedTime ?? 0;
+                    // Per-question time is the total elapsed time minus the sum of the times on
+                    // the saved records, each of which holds a per-question value.
+                    tUseTime = testingExamCurrent.TestResultList?.Sum(p => p.UsedTime) ?? 0;
                     // A question already in the list is never recorded twice, so its first answer
                     // is the one kept.
                     testingExamCurrent.TestResultList.Add(new SynchroTestingExamLogTestInfo
