@@ -334,7 +334,7 @@ namespace QuaveNex.ViewModels
             TopicCurrentIndex = -1;
             // FindIndex returns -1 when no error topic has this TopicId, leaving no question
             // selected.
-            TopicCurrentIndex = ErrorTopicList.FindIndex(p => p.ErrorTopicInfo.QuestionId == TopicId);
+            TopicCurrentIndex = ErrorTopicList.FindIndex(p => p.ErrorTopicInfo?.QuestionId == TopicId);
         }
 
         #endregion
