@@ -186,7 +186,7 @@ namespace QuaveNex.ViewModels
                             await EventAggregator.PublishOnUIThreadAsync(new TestingUnitMessageTran()
                             {
                                 UnitId = UnitId,
-                                Score = (int)((double)TypeList.Sum(t => t.Score) / TypeList.Count(p => !p.IsUnitTest)).ChinaRound(0)
+                                Score = (int)((double)TypeList.Where(p => !p.IsUnitTest).Sum(t => t.Score) / Math.Max(1, TypeList.Count(p => !p.IsUnitTest))).ChinaRound(0)
                             });
                         }
                     }
@@ -251,7 +251,7 @@ namespace QuaveNex.ViewModels
                     await EventAggregator.PublishOnUIThreadAsync(new TestingUnitMessageTran
                     {
                         UnitId = UnitId,
-                        Score = (int)((double)list.Sum(t => t.Score) / list.Count(p => !p.IsUnitTest)).ChinaRound(0)
+                        Score = (int)((double)list.Where(p => !p.IsUnitTest).Sum(t => t.Score) / Math.Max(1, list.Count(p => !p.IsUnitTest))).ChinaRound(0)
                     });
                 }
                 // The collection is built in full before it is assigned, so the view gets a single
