@@ -282,9 +282,9 @@ namespace QuaveNex.Views
                 }
                 else
                 {
-                    // With no saved page, the selection handler is called directly so the toolbar
-                    // state and side panels are still initialised.
-                    ctol.FVListSelectionChanged(ctol.fvList, null);
+                    // With no saved page, the first page is selected so the toolbar state and side
+                    // panels are still initialised.
+                    ctol.fvList.SelectedIndex = 0;
                 }
             }
             else
@@ -309,7 +309,7 @@ namespace QuaveNex.Views
                 // The prefix matches every per-sentence key of this page, since those keys are
                 // built as "clickread{book}_{page}_{sentenceId}".
                 string key = $"clickread{content.BookId}_{content.BookPage}";
-                var caches = await RaldaVel.UserDBContext.Instance.GetEntityListByWhere<UserDataCacheTable>(p => p.CacheName.StartsWith(key));
+                var caches = await RaldaVel.UserDBContext.Instance.GetEntityListByWhere<UserDataCacheTable>(p => p.CacheName.StartsWith(key + "_"));
                 if (caches != null && caches.Count() > 0)
                 {
                     foreach (var cache in caches)
@@ -1014,7 +1014,7 @@ namespace QuaveNex.Views
                     {
                         //获取当前页需要填充的内容信息
                         var list = await RaldaVel.CourseDBContext.Instance.
-                                                GetEntityListByWhere<CourseContentTable>(c => c.PageIndex == content.BookPage && c.IsTest == 1);
+                                                GetEntityListByWhere<CourseContentTable>(c => c.BookId == content.BookId && c.PageIndex == content.BookPage && c.IsTest == 1);
                         item = new FollowReadTestLogInfo()
                         {
                             BookId = content.BookId,
