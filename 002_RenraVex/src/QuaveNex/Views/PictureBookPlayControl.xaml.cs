@@ -368,7 +368,7 @@ namespace QuaveNex.Views
                     // current region and shows the play icon.
                     if (fvList.SelectedIndex == 0 && media.MediaState == MediaPlaybackState.Play)
                         await media.Stop();
-                    else if (fvList.SelectedIndex == fvList.Items.Count - 1)
+                    else if (fvList.SelectedIndex == fvList.Items.Count - 1 && lInfo != null)
                         await SetPlayPauseShow(true);
                     this.runCurrent.Text = (BookPageList?.ElementAtOrDefault(fvList.SelectedIndex)?.BookPage ?? 0).ToString();
                     // Pages without reading regions keep the mask visible, and their timer goes on
