@@ -113,6 +113,7 @@ namespace QuaveNex.Views
 				logCurrent.UseTime = uTime;
 				await rbwtVM.SaveContentInfo(logCurrent, logName);
 				scdPrompt.Visibility = Visibility.Collapsed;
+				mediaWord.Dispose();
 				rbwtVM?.BackPage();
 			}
 		}
@@ -124,12 +125,11 @@ namespace QuaveNex.Views
 		/// <param name="e"></param>
 		private async void BackPlayClick(object sender, RoutedEventArgs e)
 		{
-			// The media element is closed and disposed before either branch, so cancelling the
-			// quit prompt leaves the word player disposed.
+			// The media element is closed before either branch and disposed only when leaving.
 			await mediaWord.Close();
-			mediaWord.Dispose();
 			if (gdFinish.Visibility == Visibility.Visible)
 			{
+				mediaWord.Dispose();
 				ReciteBookWordTableViewModel vm = DataContext as ReciteBookWordTableViewModel;
 				if (vm != null)
 				{
@@ -306,8 +306,10 @@ namespace QuaveNex.Views
 			btnRe.Visibility = isRight ? Visibility.Collapsed : Visibility.Visible;
 			btnENext.Visibility = isRight ? Visibility.Collapsed : Visibility.Visible;
 			btnCNext.Visibility = isRight ? Visibility.Visible : Visibility.Collapsed;
-			// One entry per finished spelling attempt. A retried word adds another entry, so
-			// TestList.Count can exceed the word count and the resume index can move past words.
+			// One entry per word. A retried word replaces its earlier entry, so TestList.Count
+			// stays in step with the answered words.
+			while (logCurrent?.TestList?.Count > wordIndex)
+				logCurrent.TestList.RemoveAt(wordIndex);
 			logCurrent?.TestList?.Add(new WordTableLogTestInfo()
 			{
 				Word = WordsList[wordIndex].Word,
