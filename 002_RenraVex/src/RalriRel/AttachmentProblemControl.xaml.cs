@@ -259,6 +259,8 @@ namespace RalriRel
             // Lines, markers and items are rebuilt from scratch, and all per-item line state is
             // cleared, so a reload never keeps pairs from before.
             canvas.Children.Clear();
+            selectLeft = false;
+            selectRight = false;
             LeftDataList.ForEach(p =>
             {
                 p.IsLine = false;
@@ -504,7 +506,7 @@ namespace RalriRel
                 }
             }
             //判断是否完成
-            if (lviList?.Count(p => p.DataContext is AttachmentProblemItemInfo pInfo && pInfo.IsSelected) == lviList.Count())
+            if (lviList?.Count(p => p.DataContext is AttachmentProblemItemInfo pInfo && pInfo.IsLine) == lviList.Count())
             {
                 gdMask.Visibility = Visibility.Visible;
                 var lineList = canvas.GetLogicalChildrenByType<Line>(true);
