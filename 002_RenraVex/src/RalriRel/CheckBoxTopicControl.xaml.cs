@@ -156,7 +156,7 @@ namespace RalriRel
                     // SingleOrDefault returns null when no option has this letter, and throws when
                     // two options in the group share it.
                     var pyInfo = TopicTitleList[i].PinYinList!.SingleOrDefault(p => p.Letter == a);
-                    SetSelectedPYInfo(pyInfo);
+                    if (pyInfo != null) SetSelectedPYInfo(pyInfo);
                 });
             }
         }
