@@ -147,6 +147,8 @@ namespace RalriRel
             // JudgeResult can focus a box in the newly built inlines.
             this.UpdateLayout();
             Keyboard.ClearFocus();
+            if (view != null)
+                view.MouseLeftButtonUp -= ViewMouseLeftButtonUp;
             view = VisualTreeHelperExtensions.GetParentByType<Window>(this, "");
             if (view != null)
                 view.MouseLeftButtonUp += ViewMouseLeftButtonUp;
