@@ -232,8 +232,8 @@ namespace RalriRel
                         {
                             // For type 13 a key entry may list alternatives separated by '/'. If
                             // the learner's word is among them, it becomes the expected answer.
-                            // Otherwise the first blank's word is used as the expected answer.
-                            fillAnswer = fillAnswer.Split('/').Contains(optionAnswerList.ElementAtOrDefault(idx)) ? optionAnswerList.ElementAtOrDefault(idx) : optionAnswerList.ElementAtOrDefault(0);
+                            // Otherwise the key's first alternative is used as the expected answer.
+                            fillAnswer = fillAnswer.Split('/').Contains(optionAnswerList.ElementAtOrDefault(idx)) ? optionAnswerList.ElementAtOrDefault(idx) : fillAnswer.Split('/').FirstOrDefault();
                         }
                         // Setting Text to null drops the "(      )" placeholder before the
                         // coloured runs are added, so the graded word is not shown next to the old
