@@ -289,6 +289,10 @@ namespace RalriRel
             UpdateLayout();
             Keyboard.ClearFocus();
 
+            if (view != null)
+            {
+                view.MouseLeftButtonUp -= ViewMouseLeftButtonUp;
+            }
             if ((view = this.GetParentByType<Window>("")) != null)
             {
                 // Any left click in the window judges the answers.
