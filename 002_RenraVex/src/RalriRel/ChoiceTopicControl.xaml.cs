@@ -192,6 +192,7 @@ namespace RalriRel
             if (IsAnswerTopic && !string.IsNullOrEmpty(MyAnswer))
             {
                 // Clears any highlight left over before the stored answer is applied again.
+                gdMask.Visibility = Visibility.Collapsed;
                 OptionList.ForEach(p =>
                 {
                     p.IsSelected = false;
