@@ -316,6 +316,8 @@ namespace RalriRel
                             SelectedNoMouseLeftButtonUp(lis.SingleOrDefault(l => l.DataContext is string sn && sn == item), null);
                         }
                     }
+                    if (answerList.Length == 0)
+                        SetLineFocus();
                 }
                 else
                     SetLineFocus();
