@@ -66,11 +66,16 @@ namespace RalriRel
                 ConsumeKey(2);
             }
 
-            // This loop ends only when ToLateX returns empty, so it relies on backspace eventually
-            // removing every character it can reach from the caret.
+            // This loop ends only when ToLateX returns empty; when a backspace removes nothing,
+            // the caret moves right so characters right of it can be reached.
             while (!string.IsNullOrEmpty(this.ToLateX()))
             {
+                var before = this.ToLateX();
                 ConsumeKey(0);
+                if (this.ToLateX() == before)
+                {
+                    ConsumeKey(2);
+                }
             }
         }
 
