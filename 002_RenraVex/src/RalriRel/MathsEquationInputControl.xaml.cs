@@ -182,36 +182,42 @@ namespace RalriRel
             }
         }
 
+        private bool isButtonWired;
+
         private async void MathsEquationInputControlLoaded(object? sender, System.Windows.RoutedEventArgs e)
         {
-            // Handlers are picked by the Tag value, so a new key is wired only if its Tag is
-            // exactly "Eq", "num" or "Letter".
-            gdEquation.GetLogicalChildrenByType<Border>(true)?.Where(p => p.Tag?.ToString() == "Eq")?.ForEach(b =>
+            if (!isButtonWired)
             {
-                b.MouseLeftButtonUp += EquationButtonMouseLeftButtonUp;
-            });
-            gdNum.GetLogicalChildrenByType<Border>(true)?.Where(p => p.Tag?.ToString() == "num")?.ForEach(b =>
-            {
-                b.MouseLeftButtonUp += LetterNumButtonMouseLeftButtonUp;
-            });
-            gdLetterInput.GetLogicalChildrenByType<Border>(true)?.Where(p => p.Tag?.ToString() == "Letter")?.ForEach(b =>
-            {
-                b.MouseLeftButtonUp += LetterNumButtonMouseLeftButtonUp;
-            });
+                isButtonWired = true;
+                // Handlers are picked by the Tag value, so a new key is wired only if its Tag is
+                // exactly "Eq", "num" or "Letter".
+                gdEquation.GetLogicalChildrenByType<Border>(true)?.Where(p => p.Tag?.ToString() == "Eq")?.ForEach(b =>
+                {
+                    b.MouseLeftButtonUp += EquationButtonMouseLeftButtonUp;
+                });
+                gdNum.GetLogicalChildrenByType<Border>(true)?.Where(p => p.Tag?.ToString() == "num")?.ForEach(b =>
+                {
+                    b.MouseLeftButtonUp += LetterNumButtonMouseLeftButtonUp;
+                });
+                gdLetterInput.GetLogicalChildrenByType<Border>(true)?.Where(p => p.Tag?.ToString() == "Letter")?.ForEach(b =>
+                {
+                    b.MouseLeftButtonUp += LetterNumButtonMouseLeftButtonUp;
+                });
 
-            bdConvertUpLow.MouseLeftButtonUp += ConvertUpLowMouseLeftButtonUp;
+                bdConvertUpLow.MouseLeftButtonUp += ConvertUpLowMouseLeftButtonUp;
 
-            bdHiddenKeyboard.MouseLeftButtonUp += HiddenKeyboardMouseLeftButtonUp;
+                bdHiddenKeyboard.MouseLeftButtonUp += HiddenKeyboardMouseLeftButtonUp;
 
-            bdLT.MouseLeftButtonUp += CompareMouseLeftButtonUp;
-            bdRT.MouseLeftButtonUp += CompareMouseLeftButtonUp;
-            bdLTEqual.MouseLeftButtonUp += CompareMouseLeftButtonUp;
-            bdRTEqual.MouseLeftButtonUp += CompareMouseLeftButtonUp;
+                bdLT.MouseLeftButtonUp += CompareMouseLeftButtonUp;
+                bdRT.MouseLeftButtonUp += CompareMouseLeftButtonUp;
+                bdLTEqual.MouseLeftButtonUp += CompareMouseLeftButtonUp;
+                bdRTEqual.MouseLeftButtonUp += CompareMouseLeftButtonUp;
 
-            bdBackDelete.MouseLeftButtonUp += BackDeleteMouseLeftButtonUp;
-            bdPrev.MouseLeftButtonUp += PrevMouseLeftButtonUp;
-            bdNext.MouseLeftButtonUp += NextMouseLeftButtonUp;
-            bdOk.MouseLeftButtonUp += OkMouseLeftButtonUp;
+                bdBackDelete.MouseLeftButtonUp += BackDeleteMouseLeftButtonUp;
+                bdPrev.MouseLeftButtonUp += PrevMouseLeftButtonUp;
+                bdNext.MouseLeftButtonUp += NextMouseLeftButtonUp;
+                bdOk.MouseLeftButtonUp += OkMouseLeftButtonUp;
+            }
 
             // Focus is requested 100 ms after loading. The delay lets the editor finish loading
             // before Focus is called.
