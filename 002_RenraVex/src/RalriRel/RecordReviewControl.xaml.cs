@@ -363,7 +363,17 @@ namespace RalriRel
             }
             catch (Exception)
             {
-                
+                // Recording could not start, so the idle layout is restored and Recording is not raised.
+                if (autoTime != null)
+                    autoTime.Stop();
+                autoTime = null;
+                StartStopStoaryboard(true);
+                gdFinished.Visibility = Visibility.Collapsed;
+                btnRecord.Visibility = IsOnlyReview ? Visibility.Collapsed : Visibility.Visible;
+                btnVoicePlay.Visibility = IsOnlyReview ? Visibility.Collapsed : Visibility.Visible;
+                gdMyRecord.Visibility = IsOnlyReview ? Visibility.Collapsed : Visibility.Visible;
+                IsAutoStartRecord = false;
+                return;
             }
             Recording?.Invoke(this, EventArgs.Empty);
         }
