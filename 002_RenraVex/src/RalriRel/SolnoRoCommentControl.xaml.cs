@@ -371,6 +371,7 @@ namespace RalriRel
                 if (string.IsNullOrEmpty(attach1FilePath))
                 {
                     vm?.NotifyInfo("发表失败，请重新发表");
+                    vm?.LoadingOperate("");
                     return;
                 }
 
@@ -384,6 +385,7 @@ namespace RalriRel
                 if (string.IsNullOrEmpty(attach2FilePath))
                 {
                     vm?.NotifyInfo("发表失败，请重新发表");
+                    vm?.LoadingOperate("");
                     return;
                 }
 
@@ -551,6 +553,7 @@ namespace RalriRel
                 this.spUpImg.Visibility = Visibility.Collapsed;
                 this.cmtTitle.Text = "回复评论";
                 this.txtCmtContent.Placeholder = "回复" + commentInfo.CommentInfo.NickName;
+                commentInfo.SelectedReplyInfo = null;
                 replyItem = commentInfo;
                 this.gdWriteComment.Visibility = Visibility.Visible;
             }
@@ -656,7 +659,7 @@ namespace RalriRel
             {
                 var info = await vm?.DataHandle(() => CourseService.ServiceInstance.GetCourseCommentDetailInfo(commentInfo.CommentInfo.CommentId), true);
 
-                if (info?.Data.ReplyList?.Count > 0)
+                if (info?.Data?.ReplyList?.Count > 0)
                 {
                     // Replies already shown, from the first batch or added locally, are skipped by
                     // ReplyId, so nothing appears twice. If the comment has no reply collection,
@@ -777,7 +780,7 @@ namespace RalriRel
                 {
                     // Every attachment is sized as a square of ListContentImageSize, whether the
                     // comment has one picture or two.
-                    p.Attachments.ForEach(d =>
+                    p.Attachments?.ForEach(d =>
                     {
                         d.ImgHeight = d.ImgWidth = this.ListContentImageSize;
                     });
