@@ -120,6 +120,7 @@ namespace RalriRel
 			string reslut = "(<B>.*?<B>)";
 			string underLine = "(<BU>.*?<BU>)";
 
+			keSpecialTextBlock.tbText.Inlines.Clear();
 			var splitList = eNew.SplitString(string.Join("|", new string[] { str, reslut, underLine })).ToList();
 			foreach (var splitItem in splitList)
 			{
@@ -179,6 +180,7 @@ namespace RalriRel
 			}
 			else if (!string.IsNullOrEmpty(Text))
 			{
+				tbText.Inlines.Clear();
 				SetTextBlockText(Text, "");
 			}
 		}
