@@ -228,7 +228,7 @@ namespace RalriRel
                         tc.fvList.SwitchButtonVisibility = Visibility.Visible;
                         tc.UpdateLayout();
                     }
-                    else
+                    else if (value.Count > 0)
                     {
                         tc.fvList.SelectedIndex = value.Count - 1;
                         tc.NextTopicClick(tc, null);
@@ -1342,6 +1342,7 @@ namespace RalriRel
             {
                 try
                 {
+                    isRecord = false;
                     info.IsPlayAudio = true;
                     await media.Open(new Uri(info.TopicAudioUrl, UriKind.RelativeOrAbsolute));
                     await media.Play();
