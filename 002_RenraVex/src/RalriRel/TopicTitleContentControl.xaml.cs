@@ -168,7 +168,7 @@ namespace RalriRel
                 Source = this,
                 Path = new PropertyPath("TextAlignment")
             };
-            tbContent.SetBinding(TextAlignmentProperty, textAlignmentBind);
+            tbContent.SetBinding(TextBlock.TextAlignmentProperty, textAlignmentBind);
         }
 
         /// <summary>
@@ -266,6 +266,7 @@ namespace RalriRel
             // PremiseDesc and TopicImageList are assigned. Waiting 100 ms before reading them lets
             // values set in the same pass take effect, and they are read only after this point.
             await Task.Delay(100);
+            tbContent.Inlines.Clear();
             if (TopicSubject == 2)
             {
                 if(!string.IsNullOrEmpty(PremiseDesc))
