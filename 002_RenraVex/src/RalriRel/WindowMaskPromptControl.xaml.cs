@@ -240,7 +240,7 @@ namespace RalriRel
                 {
                     await vmb.CloseMediaView();
                     LoadingPromptText = "文件移动";
-                    IEnumerable<string> list = Directory.GetDirectories(AppConfigDataInfo.DownloadDirectory)?.Where(p => p.Contains("Audio") || p.Contains("Video"));
+                    IEnumerable<string> list = Directory.Exists(AppConfigDataInfo.DownloadDirectory) ? Directory.GetDirectories(AppConfigDataInfo.DownloadDirectory).Where(p => p.Contains("Audio") || p.Contains("Video")) : Enumerable.Empty<string>();
                     foreach (string dir in list)
                     {
                         string save = Path.Combine(txtCachePath.Text, Path.GetFileName(dir));
