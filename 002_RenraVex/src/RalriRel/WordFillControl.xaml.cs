@@ -95,6 +95,10 @@ namespace RalriRel
             {
                 await fillControl.CurrentTopicOp();
             }
+            else if (d is WordFillControl control && control.view != null && e.NewValue is bool cur && !cur)
+            {
+                control.view.MouseLeftButtonUp -= control.ViewMouseLeftButtonUp;
+            }
         }
 
         public bool IsCurrentTopic
@@ -125,7 +129,7 @@ namespace RalriRel
         /// </summary>
         private async static void OnMyFillAnswerChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is WordFillControl fillControl && !fillControl.isFirst && e.NewValue is string newString && !fillControl.IsAnswerTopic && string.IsNullOrEmpty(newString))
+            if (d is WordFillControl fillControl && !fillControl.isFirst && !fillControl.IsAnswerTopic && string.IsNullOrEmpty(e.NewValue as string))
             {
                 fillControl.gdMask.Visibility = Visibility.Collapsed;
                 fillControl.icDictate.Items.Clear();
@@ -505,13 +509,14 @@ namespace RalriRel
                     this.rtxList.ForEach((p, i) =>
                     {
                         // The trailing "-" length marker is stripped before comparing. This
-                        // comparison is case-sensitive whatever IsMatchCase says.
+                        // comparison follows IsMatchCase.
                         var myAns = GetRichTextBoxText(p)?.Trim('-');
                         var ans = p.Tag.ToString().Trim();
-                        FillResult.Add((ans, myAns, myAns == ans));
+                        var isRight = IsMatchCase ? myAns == ans : string.Equals(myAns, ans, StringComparison.OrdinalIgnoreCase);
+                        FillResult.Add((ans, myAns, isRight));
                         if (this.ShowFillPromptVisibility == Visibility.Visible)
                         {
-                            if ((p.Parent as Grid)?.FindName("bdWordNo") is Border bdWordNo && myAns != ans)
+                            if ((p.Parent as Grid)?.FindName("bdWordNo") is Border bdWordNo && !isRight)
                             {
                                 bdWordNo.Visibility = Visibility.Visible;
                                 // A wrong word shows its red number badge and returns early, so
@@ -560,11 +565,11 @@ namespace RalriRel
                             if (s.Contains("_"))
                             {
                                 var tiSig = s.Split(new[] { "_" }, StringSplitOptions.RemoveEmptyEntries);
-                                // Blanks per line come from the count of "_". For "a_b_c", the
-                                // split gives three parts, the rejoined "a_b_c" has two
-                                // underscores, and the count is 2. A line starting with "_" adds
+                                // Blanks per line are the gaps between split parts, plus one for a
+                                // trailing "_". For "a_b_c", the split gives three parts and the
+                                // count is 2. A line starting with "_" adds
                                 // one.
-                                int count = tiSig.Length == 1 ? 1 : string.Join("_", tiSig).Count(c => c == '_');
+                                int count = tiSig.Length - 1 + (s.Last() == '_' ? 1 : 0);
                                 if (s.First() != '_') return count;
                                 else return count + 1;
                             }
@@ -824,6 +829,7 @@ namespace RalriRel
             this.SetTopicInfo();
             this.UpdateLayout();
             Keyboard.ClearFocus();
+            if (view != null) view.MouseLeftButtonUp -= ViewMouseLeftButtonUp;
             view = this.GetParentByType<Window>();
             if (view != null) view.MouseLeftButtonUp += ViewMouseLeftButtonUp;
             // The short wait lets the new boxes become focusable. Judging then focuses the first
