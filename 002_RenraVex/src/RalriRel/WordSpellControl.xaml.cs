@@ -442,18 +442,24 @@ namespace RalriRel
                         showResultStrArr = showResult.Split(new string[] { "  " }, StringSplitOptions.RemoveEmptyEntries);
                     }
 
+                    var wordBuilt = false;
+
                     foreach (var s in showResultStrArr)
                     {
                         //获取单词首次出现位置
                         var index = OriginalText.ToLower().IndexOf(SpellWord.ToLower());
 
+                        var isWord = !wordBuilt && s.ToLower().Equals(SpellWord.ToLower());
+
                         tbContent.Inlines.Add(new InlineUIContainer
                         {
-                            Child = new TextBlock { Name = s.ToLower().Equals(SpellWord.ToLower()) ? "tbWord" : "", Text = s.ToLower().Equals(SpellWord.ToLower()) && index > -1 ? OriginalText.Substring(index, s.Length) : s, Visibility = s.ToLower().Equals(SpellWord.ToLower()) ? Visibility.Collapsed : Visibility.Visible, Margin = new Thickness(6, -16, 6, 0) }
+                            Child = new TextBlock { Name = isWord ? "tbWord" : "", Text = isWord && index > -1 ? OriginalText.Substring(index, s.Length) : s, Visibility = isWord ? Visibility.Collapsed : Visibility.Visible, Margin = new Thickness(6, -16, 6, 0) }
                         });
 
-                        if (s.ToLower().Equals(SpellWord.ToLower()))
+                        if (isWord)
                         {
+                            wordBuilt = true;
+
                             // The comparison here is always true inside this branch, so strArr is
                             // always one empty string. That single entry builds the word's blanks
                             // and the back button.
