@@ -430,8 +430,8 @@ namespace ValdaTor.ViewModels
                     });
                 }
 
-                // Logs are marked as uploaded and re-cached even when the service returned no
-                // data. The save reuses the current chapter's cache name for every item.
+                // Logs are marked as uploaded only when the service returned data, and each log
+                // is re-cached under its own chapter's cache name.
                 foreach (var item in upList)
                 {
                     //批量修改上传状态
@@ -442,10 +442,10 @@ namespace ValdaTor.ViewModels
                     if (info1 != null)
                     {
                         //修改上传状态
-                        info1.IsUpScore = true;
+                        info1.IsUpScore = result?.Data?.Count > 0;
 
                         //保存提升记录日志数据
-                        var cacheName = string.Format("LogChineseSynchroTest_{0}{1}{2}", AppConfigDataInfo.ChineseCourseId, UnitId, ChapterId);
+                        var cacheName = string.Format("LogChineseSynchroTest_{0}{1}{2}", info1.BookId, info1.UnitId, info1.TwoUnitId);
 
                         await SaveContentInfo(info1, cacheName);
                     }
