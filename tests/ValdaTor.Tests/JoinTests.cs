@@ -41,6 +41,11 @@ namespace ValdaTor.Tests
             // The main window that StartStudy opens needs WPF at run time.
             await Record.ExceptionAsync(grade.StartStudy);
             Assert.Equal(3, (await UserService.ServiceInstance.GetLevelDataInfo(1)).Data.UserLevelInfo.LevelId);
+
+            // Opened again, the window preselects the stored grade by its place in the list.
+            var again = new GradeViewModel();
+            await ((IActivate)again).ActivateAsync();
+            Assert.Equal("三年级", again.GradeList[again.CurrentGradeIndex].GradeName);
         }
 
         [Fact]

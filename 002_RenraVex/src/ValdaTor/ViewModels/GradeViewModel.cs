@@ -86,9 +86,10 @@ namespace ValdaTor.ViewModels
                     GradeName = p.LevelName
                 }).ToBindableCollection();
 
-                // Holds the user's LevelId, not a position in GradeList, or -1 when the user has
+                // Holds the position in GradeList of the user's level, or -1 when the user has
                 // no level.
-                CurrentGradeIndex = response.Data.UserLevelInfo?.LevelId ?? -1;
+                var userLevel = response.Data.UserLevelInfo;
+                CurrentGradeIndex = userLevel == null ? -1 : GradeList.ToList().FindIndex(g => g.GradeId == userLevel.LevelId);
             }
         }
     }
