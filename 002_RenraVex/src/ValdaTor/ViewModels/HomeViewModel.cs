@@ -304,7 +304,7 @@ namespace ValdaTor.ViewModels
                     // missing field give false.
                     userInfo.UserIsVIP = vipInfoFromServer.Data?["is_vip"]?.ToObject<int?>() == 1;
                     // A missing end_time is stored as 0.
-                    userInfo.VIPTime = vipInfoFromServer.Data?["end_time"]?.ToObject<long>() ?? 0L;
+                    userInfo.VIPTime = vipInfoFromServer.Data?["end_time"]?.ToObject<long?>() ?? 0L;
                     await AppDBContext.Instance.UpdateEntity(userInfo);
                 }
 
