@@ -257,9 +257,10 @@ namespace ValdaTor.ViewModels
                     gId = userInfoTable["GradeId"].ToObject<int>();
                     bId = userInfoTable["BookId"].ToObject<int>();
 
-                    // Restore the saved choice only when all three ids are positive. Otherwise
-                    // fall through and select the first press as a fresh start.
-                    if (pId > 0 && gId > 0 && bId > 0)
+                    // Restore the saved choice only when all three ids are positive and the saved
+                    // press still exists. Otherwise fall through and select the first press as a
+                    // fresh start.
+                    if (pId > 0 && gId > 0 && bId > 0 && mCourseList.Any(p => p.PressId == pId))
                     {
                         PressList = mCourseList.Select(p => new CommonIdNameInfo
                         {
