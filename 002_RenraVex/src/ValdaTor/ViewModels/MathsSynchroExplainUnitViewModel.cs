@@ -160,7 +160,10 @@ namespace ValdaTor.ViewModels
                             p.IsShowStudyPos = false;
                         });
                     });
-                    info.IsShowStudyPos = true;
+                    if (info != null)
+                    {
+                        info.IsShowStudyPos = true;
+                    }
                     // The key must match the one read in LoadBookDataUnitInfo. For example, with
                     // CourseType 2 and course id 12 it is "MathsStudyRaisePos12", and with
                     // CourseType 1 it is "MathsStudyPos12".
@@ -168,7 +171,7 @@ namespace ValdaTor.ViewModels
                 }
                 else
                 {
-                    if (message.IsFinishTest)
+                    if (message.IsFinishTest && info != null)
                     {
                         info.IsFinished = true;
                     }
