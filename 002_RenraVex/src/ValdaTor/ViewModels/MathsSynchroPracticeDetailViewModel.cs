@@ -372,10 +372,10 @@ namespace ValdaTor.ViewModels
                 if (orDefault == null)
                 {
                     TopicList[TopicCurrentIndex].IsFinishTopic = true;
-                    // Time is measured from dtStart, which is set when the view model is created
-                    // and is not reset here, so each entry holds the seconds since opening, not
-                    // since the previous answer.
+                    // Time is measured from dtStart, which is reset here after each recorded
+                    // answer, so each entry holds the seconds since the previous answer.
                     int second = (int)(DateTime.Now - dtStart).TotalSeconds;
+                    dtStart = DateTime.Now;
                     testingExamCurrent.TestResultList.Add(new MathsSynchroPracticeLogTestInfo
                     {
                         QuestionId = TopicList[TopicCurrentIndex].TopicId,
