@@ -102,6 +102,8 @@ namespace ValdaTor.ViewModels
                     await StartTest(2);
                     return;
                 }
+                if (BasePractice == null) BasePractice = new MathsSynchroPracticeUnitDetailInfoEx() { Score = BaseScore };
+                if (RaisePractice == null) RaisePractice = new MathsSynchroPracticeUnitDetailInfoEx() { Score = RaiseScore };
                 // ThreeUnitId 1 updates the basic practice and 2 the advanced practice; any other
                 // value changes neither, but the parent is still notified.
                 switch (message.ThreeUnitId)
@@ -136,8 +138,8 @@ namespace ValdaTor.ViewModels
         private async Task LoadUnitDetailDataInfo()
         {
             var resInfo = await DataHandle(() => CourseService.ServiceInstance.GetMathsSynchroPracticeLevelDataInfo(FromId, ChapterId));
-            // If the request fails, both practices stay null, and a later score message would fail
-            // on them.
+            // If the request fails, both practices stay null until a later score message creates
+            // them.
             if (resInfo?.Data is MathsSynchroPracticeUnitDetailDataInfo res)
             {
                 BasePractice = new MathsSynchroPracticeUnitDetailInfoEx()
