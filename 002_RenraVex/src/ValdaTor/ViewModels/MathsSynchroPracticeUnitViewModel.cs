@@ -177,7 +177,7 @@ namespace ValdaTor.ViewModels
             {
                 UnitList?.ForEach(u =>
                 {
-                    u.ChapterList.ForEach(c =>
+                    u.ChapterList?.ForEach(c =>
                     {
                         c.IsEnablePracite = true;
                     });
