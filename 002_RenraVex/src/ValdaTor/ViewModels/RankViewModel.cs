@@ -142,7 +142,7 @@ namespace ValdaTor.ViewModels
                 if (info != null)
                 {
                     //自己在列表中位置
-                    int rankIndex = info.RankList?.FindIndex(p => p.UserId == info.MyRank.UserId) ?? -1;
+                    int rankIndex = info.RankList?.FindIndex(p => p.UserId == info.MyRank?.UserId) ?? -1;
                     // The learner's own entry always goes first, then the ranked list. When the
                     // learner is not in RankList, rankIndex is -1, so SortNo becomes 0 and no
                     // medal image is set.
@@ -157,7 +157,7 @@ namespace ValdaTor.ViewModels
                         SortBgUrl = rankIndex == 0 ? "/Images/sortone.png" : rankIndex == 1 ? "/Images/sorttwo.png" : rankIndex == 2 ? "/Images/sortthree.png" : null,
                         SortNo = rankIndex + 1,
                         MyInfoBackground = "#FFF8F2D5",
-                        UseTimeText = CalculateTime(info.MyRank.UseTime),
+                        UseTimeText = CalculateTime(info.MyRank?.UseTime ?? -1),
                         IsMyInfo = true
                     });
                     //排行榜列表数据
