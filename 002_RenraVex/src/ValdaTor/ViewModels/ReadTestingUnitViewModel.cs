@@ -296,7 +296,7 @@ namespace ValdaTor.ViewModels
                             {
                                 if (unitIndex < UnitList?.Count - 1)
                                 {
-                                    await SelectedChapterInfo(UnitList[unitIndex.Value + 1].ChapterList[0]);
+                                    await SelectedChapterInfo(UnitList[unitIndex.Value + 1].ChapterList?.FirstOrDefault());
                                 }
                             }
                         }
