@@ -109,10 +109,10 @@ namespace ValdaTor.ViewModels
         public async Task WorkListDataLoading()
         {
             // The page index is incremented before the check, so a load fetches pages 2 through
-            // pageCount-1. Once the index reaches pageCount, everything is marked as loaded. With
+            // pageCount. Once the index passes pageCount, everything is marked as loaded. With
             // a pageCount of 0, because the first page was empty, the first scroll goes straight
             // to "all loaded".
-            if (++pageIndex < pageCount)
+            if (++pageIndex <= pageCount)
             {
                 await LoadMyWorksList();
                 // Setting the flag to true and then straight to false sends two change
