@@ -414,6 +414,8 @@ namespace ValdaTor.ViewModels
                     // The index wraps to 0 after the last notice. TextList is read on each tick,
                     // so a list reloaded with fewer items is still wrapped correctly on the next
                     // tick.
+                    if (TextList == null)
+                        return;
                     NoticeInfoIndex = NoticeInfoIndex >= (TextList.Count - 1) ? 0 : NoticeInfoIndex + 1;
                     return;
                 }, 3);
