@@ -352,6 +352,7 @@ namespace ValdaTor.ViewModels
                         AnswerList = new List<string>(TopicList[TopicCurrentIndex].MyTopicAnswer?.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries) ?? new string[0])
                     });
                     testingExamCurrent.UsedTime += usedTime;
+                    dtStart = DateTime.Now;
                 }
                 // Formula images are converted two topics ahead on the UI dispatcher. The topic
                 // one ahead is filled in right away, so the next topic is ready before it is
