@@ -136,10 +136,10 @@ namespace ValdaTor.ViewModels
                 ImgFlower2 = $@"/Images/score{(dataResponse.Data.AvgPoint > 74 ? @"" : @"un")}star.png"; //不超过74分显示暗灰色的星星 
                 ImgFlower3 = $@"/Images/score{(dataResponse.Data.AvgPoint > 89 ? @"" : @"un")}star.png"; //不超过89分显示暗灰色的星星 
 
-                // TimeSpan.Minutes is only the minutes part, 0 to 59, so whole hours are dropped:
-                // 3725 seconds gives 2 minutes 5 seconds, not 62 minutes.
+                // TotalMinutes counts whole hours as minutes too:
+                // 3725 seconds gives 62 minutes 5 seconds.
                 TimeSpan timeSpan = TimeSpan.FromSeconds(Convert.ToDouble(dataResponse.Data.UsedTimeAll));
-                UseMinute = timeSpan.Minutes;
+                UseMinute = (int)timeSpan.TotalMinutes;
                 UseSecond = timeSpan.Seconds;
 
 
