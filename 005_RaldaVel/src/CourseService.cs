@@ -568,9 +568,9 @@ namespace RaldaVel
                 var para = new JObject();
                 para["log_list"] = JArray.FromObject(list);
 
-                // This call compares Error, not Code, with "200", unlike the other boolean submits
+                // This call compares Code with "200", like the other boolean submits
                 // in this class.
-                return (await GetDataResult<List<dynamic>, JObject>(para, "text_read_setwordsnotebooklog"))?.Error == "200";
+                return (await GetDataResult<List<dynamic>, JObject>(para, "text_read_setwordsnotebooklog"))?.Code == "200";
             }
 
             return false;
