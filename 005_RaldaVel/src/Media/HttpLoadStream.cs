@@ -168,8 +168,8 @@ namespace RaldaVel.Media
             if (byteList?.Count > 0)
             {
                 await ms?.WriteAsync(byteList.ToArray(), 0, byteList.Count);
-                // ms is returned positioned at its end after the write, so a reader may need to
-                // seek to the start.
+                // ms is rewound to the start after the write so a reader gets the whole content.
+                ms.Position = 0;
                 return ms;
             }
             return null;
@@ -191,7 +191,7 @@ namespace RaldaVel.Media
                     {
                         // check headers for total content length
                         // create and return HttpLoadStream instance
-                        return new HttpLoadStream(content.Headers.ContentLength.Value, url, client);
+                        return new HttpLoadStream(content.Headers.ContentLength ?? 0L, url, client);
                     }
                 }
             }
