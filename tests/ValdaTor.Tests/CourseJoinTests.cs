@@ -72,6 +72,11 @@ namespace ValdaTor.Tests
             var again = new ProgramDetailViewModel { ProgramId = 4711, ProgramDetailType = 1 };
             await ((IActivate)again).ActivateAsync();
             Assert.Equal("好节目", again.CommentList.Single().CommentInfo.CommentContent);
+
+            // A colon in an ordinary comment does not make it a reply.
+            again.CommentContent = "第二条: 也好";
+            await again.PublishComment();
+            Assert.Equal("第二条: 也好", again.CommentList.First().CommentInfo.CommentContent);
         }
 
         // The reader downloads the next book (a 7z holding its database file) before opening it; the book's

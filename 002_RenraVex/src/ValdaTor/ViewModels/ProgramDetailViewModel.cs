@@ -57,6 +57,7 @@ namespace ValdaTor.ViewModels
         #region 评论区域
         private int cmtPageCount;
         private int replyId;
+        private string replyPrefix;
         private string commentContent;
         public string CommentContent
         {
@@ -159,14 +160,15 @@ namespace ValdaTor.ViewModels
 
         /// <summary>
         /// A leading "回复name:" prefix, inserted by SelectedCommentInfo, marks the text as a reply.
-        /// Splitting on ':' gives more than one part, so the post goes out as CommentType 1 with
-        /// the stored replyId and only the text after the first colon. Text with no colon goes out
-        /// as a top-level comment with an empty ReplyId.
+        /// Only text that starts with that prefix goes out as CommentType 1 with the stored replyId
+        /// and everything after the prefix. Other text goes out as a top-level comment with an
+        /// empty ReplyId.
         /// </summary>
         public async Task PublishComment()
         {
             if (string.IsNullOrEmpty(CommentContent)) { NotifyInfo("请输入评论信息"); return; }
-            var strArr = CommentContent.Split(':');
+            bool isReply = !string.IsNullOrEmpty(replyPrefix) && CommentContent.StartsWith(replyPrefix);
+            var strArr = isReply ? new[] { replyPrefix, CommentContent.Substring(replyPrefix.Length) } : new[] { CommentContent };
             if (strArr.Length == 0) { return; }
             LoadingOperate("正在发布...");
             var data = await DataHandle(() =>
@@ -222,7 +224,8 @@ namespace ValdaTor.ViewModels
             if (info != null)
             {
                 replyId = info.CommentInfo.CommentId;
-                CommentContent = "回复" + info.CommentInfo.UserName + ":";
+                replyPrefix = "回复" + info.CommentInfo.UserName + ":";
+                CommentContent = replyPrefix;
                 IsShowCommentArea = true;
             }
         }
