@@ -94,18 +94,18 @@ namespace ValdaTor.ViewModels
                         RankInfo = p,
                         IsShowSortBg = new int[] { 0, 1, 2 }.Contains(i),
                         IsOnRank = true,
-                        IsStudy = p.UserId == rankInfo.MyRank.UserId ? rankInfo.MyRank.IsOnRank == 1 : true,
+                        IsStudy = p.UserId == rankInfo.MyRank?.UserId ? rankInfo.MyRank.IsOnRank == 1 : true,
                         SortBgUrl = i == 0 ? "/Images/sortone.png" : i == 1 ? "/Images/sorttwo.png" : i == 2 ? "/Images/sortthree.png" : null,
                         SortNo = i + 1,
                         MyInfoBackground = "Transparent",
                         UseTimeText = CalculateTime(p.UseTime),
-                        IsMyInfo = p.UserId == rankInfo.MyRank.UserId
+                        IsMyInfo = p.UserId == rankInfo.MyRank?.UserId
                     }));
                     RankList = resultList?.ToBindableCollection();
                     // FindIndex returns -1 when the user is not listed, which becomes 0 after
                     // adding one and so reads as not ranked.
                     var myIndex2 = (RankList?.FindIndex(p => p.IsMyInfo) ?? -1) + 1;
-                    MyRankInfo = new RankSortInfoEx() { RankInfo = rankInfo.MyRank, RankNo = rankInfo.MyRank.IsOnRank == 0 || myIndex2 <= 0 ? "未上榜" : $"{myIndex2}", IsOnRank = rankInfo.MyRank.IsOnRank == 1, IsStudy = rankInfo.MyRank.IsOnRank == 1 };
+                    MyRankInfo = new RankSortInfoEx() { RankInfo = rankInfo.MyRank, RankNo = rankInfo.MyRank?.IsOnRank == 0 || myIndex2 <= 0 ? "未上榜" : $"{myIndex2}", IsOnRank = rankInfo.MyRank?.IsOnRank == 1, IsStudy = rankInfo.MyRank?.IsOnRank == 1 };
                     IsExistsRank = true;
                 }
             }
