@@ -344,8 +344,8 @@ namespace QuaveNex.ViewModels
             {
                 foreach (var item in dbList)
                 {
-                    // A book counts as downloaded only when its folder, named by the MD5 of the
-                    // id, exists as a file path; File.Exists is false for a directory.
+                    // A book counts as downloaded only when its database file, named by the MD5
+                    // of the id, exists.
                     var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Book", (item.CourseId).ToString().MD5EncryptString());
                     list.Add(new CourseInfoEx()
                     {

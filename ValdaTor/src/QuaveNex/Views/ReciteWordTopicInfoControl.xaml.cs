@@ -193,8 +193,8 @@ namespace QuaveNex.Views
             // event is ignored, and nothing runs before TopicInfo is set.
             if (TopicInfo != null && !TopicInfo.IsAnswerTopic)
             {
-                // The loading overlay is cleared only after scoring returns; if the awaited call
-                // throws, this async void handler never reaches the clearing call below.
+                // The loading overlay is cleared after scoring returns; ReviewDataResult gives null
+                // rather than throwing, so the clearing call below is always reached.
                 this.vm.LoadingOperate("计算分值中");
                 // Any failure along the chain (no result, no ResultInfo) scores 0, so a missing
                 // engine response counts as a wrong answer rather than throwing.
