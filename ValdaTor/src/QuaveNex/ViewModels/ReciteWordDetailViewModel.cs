@@ -937,6 +937,12 @@ namespace QuaveNex.ViewModels
                         p.IsAnswerTopic = false;
                         p.IsVoiceAnswer = false;
                         p.IsCorrect = false;
+                        p.IsEnableSelected = true;
+                        p.IsSelectedAnswer = false;
+                        p.IsSpellAnswer = false;
+                        ClearOptionList(p.MeanOptionList);
+                        ClearOptionList(p.WordOptionList);
+                        ClearOptionList(p.PictureOptionList);
                     });
                     eList.AddRange(list1);
                 }
@@ -1078,8 +1084,7 @@ namespace QuaveNex.ViewModels
                                     {
 
                                         var wbs = LoadErrorWordBeToldTopicInfo(errorList.Select(t => (t.Key, List: t.List.Where(l => l.Word == p.Word && new int[] { 4, 5, 6, 7, 8, 9 }.Contains(l.TopicType)))));
-                                        wbs.ForEach(w => { w.IsEnableSelected = true; w.IsSelectedAnswer = false; ClearOptionList(w.MeanOptionList); ClearOptionList(w.WordOptionList); ClearOptionList(w.PictureOptionList); });
-                                        var rIndex = Enumerable.Range(0, wbs.Count()).OrderBy(o => Guid.NewGuid()).Select(t => t).First();
+                                                        var rIndex = Enumerable.Range(0, wbs.Count()).OrderBy(o => Guid.NewGuid()).Select(t => t).First();
                                         // Within this branch Mastery is 2, so the random single
                                         // pick never applies and all old questions are kept.
                                         topList.AddRange(wb?.Mastery == 1 ? wbs.Where((w, i) => i == rIndex) : wbs);
@@ -1118,8 +1123,7 @@ namespace QuaveNex.ViewModels
                                     {
 
                                         var wbs = LoadErrorWordBeToldTopicInfo(errorList.Select(t => (t.Key, List: t.List.Where(l => l.Word == p.Word && new int[] { 10, 11, 12, 13, 14 }.Contains(l.TopicType)))));
-                                        wbs.ForEach(w => w.IsSpellAnswer = false);
-                                        var rIndex = Enumerable.Range(0, wbs.Count()).OrderBy(o => Guid.NewGuid()).Select(t => t).First();
+                                                        var rIndex = Enumerable.Range(0, wbs.Count()).OrderBy(o => Guid.NewGuid()).Select(t => t).First();
                                         topList.AddRange(wb?.Mastery == 1 ? wbs.Where((w, i) => i == rIndex) : wbs);
 
                                         if (p.IsBlack == 1)
