@@ -7,7 +7,9 @@ using QuaroDor;
 using QuaveNex.ViewModels;
 using RaldaVel;
 using RenraVex;
+using RenraVex.Tables;
 using Serilog;
+using ShaneControl.DataBase;
 using SharpCompress.Common;
 using SharpCompress.Writers;
 using ValdaTor.ViewModels;
@@ -77,6 +79,70 @@ namespace ValdaTor.Tests
             again.CommentContent = "第二条: 也好";
             await again.PublishComment();
             Assert.Equal("第二条: 也好", again.CommentList.First().CommentInfo.CommentContent);
+
+            // After paying, a page scrolled to its second comment page shows page 1 again, once.
+            for (var i = 0; i < 20; i++)
+            {
+                again.CommentContent = "评论" + i;
+                await again.PublishComment();
+            }
+            var paid = new ProgramDetailViewModel { ProgramId = 4711, ProgramDetailType = 1 };
+            await ((IActivate)paid).ActivateAsync();
+            await paid.CommentListDataLoading();
+            Assert.Equal(22, paid.CommentList.Count);
+            paid.PaySuccessOperate();
+            for (var i = 0; i < 50 && paid.CommentList.Count != 20; i++)
+                await Task.Delay(100);
+            Assert.Equal(20, paid.CommentList.Select(c => c.CommentInfo.CommentId).Distinct().Count());
+            Assert.Equal(20, paid.CommentList.Count);
+        }
+
+        // A boutique course lists a lesson that has no play or download URL beside one that has, in one
+        // level and in two.
+        [Fact]
+        public async Task BoutiqueProgramme_LessonWithoutUrlIsListed()
+        {
+            await api.Login();
+            var methods = Path.Combine(api.Server.Backend.DataDir, "methods");
+            const string lessons = "[ { \"id\": 1, \"title\": \"一\" }, { \"id\": 2, \"title\": \"二\", \"playurl\": \"v/2.mp4\", \"download\": \"v/2.mp4\" } ]";
+            File.WriteAllText(Path.Combine(methods, "v9_news_getexcellentnewslist.json"), "{ \"PageCount\": 1, \"Data\": { \"num\": 2, \"list\": " + lessons + " } }");
+            File.WriteAllText(Path.Combine(methods, "v9_news_getexcellentnewslisttwo.json"), "{ \"PageCount\": 1, \"Data\": { \"num\": 2, \"doubleList\": [ { \"fid\": 9, \"child_arr\": " + lessons + " } ] } }");
+            try
+            {
+                var single = new ProgramDetailViewModel { ProgramId = 4712, ProgramDetailType = 2 };
+                await ((IActivate)single).ActivateAsync();
+                var two = new ProgramDetailViewModel { ProgramId = 4712, ProgramDetailType = 2, IsDouble = true };
+                await ((IActivate)two).ActivateAsync();
+
+                foreach (var list in new[] { single.ItemList, two.DoubleItemList.Single().ItemList })
+                {
+                    Assert.Equal((null, null), (list[0].ItemPlayUrl, list[0].ItemDownloadUrl));
+                    Assert.Equal(api.Server.BaseUrl + "v/2.mp4", list[1].ItemPlayUrl);
+                }
+            }
+            finally
+            {
+                File.Delete(Path.Combine(methods, "v9_news_getexcellentnewslist.json"));
+                File.Delete(Path.Combine(methods, "v9_news_getexcellentnewslisttwo.json"));
+            }
+        }
+
+        // Speaking preparation plays a sentence from its whole audio unit, which is stored in several rows.
+        [Fact]
+        public async Task SpeakingPrepare_SentencePlaysItsWholeAudioUnit()
+        {
+            await api.Login();
+            var db = CourseDBContext.Instance;
+            db.CreateDataBase("speak-md5", api.Dir);
+            await db.InitTableMapping(IoC.GetAll<ICourseTableMapping>());
+            await db.AddEntity(new CourseContentTable { UnitId = 31, IsSpeaking = 1, AudioId = 7 });
+            await db.AddEntity(new CourseAudioTable { UnitId = 7, AudioData = new byte[] { 1, 2 } });
+            await db.AddEntity(new CourseAudioTable { UnitId = 7, AudioData = new byte[] { 3 } });
+            var vm = new SpeakingTestListenPrepareViewModel { ChapterId = 31 };
+
+            await Record.ExceptionAsync(() => ((IActivate)vm).ActivateAsync());
+
+            Assert.Equal(new byte[] { 1, 2, 3 }, vm.SentenceList.Single().SentencePlayBytes);
         }
 
         // The reader downloads the next book (a 7z holding its database file) before opening it; the book's

@@ -85,7 +85,6 @@ namespace RalriRel
 			if(e.NewValue is bool && (bool)e.NewValue)
 			{
 				var lpsc = d as ListenPictureSortControl;
-				lpsc.gdMask.Visibility = Visibility.Hidden;
 				lpsc.ListenPictureSortControlLoaded(lpsc, null);
 			}
 		}
@@ -174,6 +173,7 @@ namespace RalriRel
 		/// </summary>
 		private void ListenPictureSortControlLoaded(object sender, RoutedEventArgs e)
 		{
+			gdMask.Visibility = Visibility.Hidden;
 			PictureList?.ForEach((p, i) =>
 			{
 				p.SelectedNo = "";

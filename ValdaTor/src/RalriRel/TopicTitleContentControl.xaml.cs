@@ -427,11 +427,9 @@ namespace RalriRel
                         // The question text is split on blanks, newlines, spaces and "、". Element
                         // i is taken as the word paired with the i-th answer group.
                         var strOpCTList = QuestionText.Split(new[] { "_____", "\n", " ", "、" }, StringSplitOptions.RemoveEmptyEntries);
-                        // Answers are grouped by character count and only the first of each length
-                        // is kept. Of "大/小", "高/低" and "长短", only "大/小" and "长短" remain, in
-                        // first-seen order.
+                        // A repeated answer is kept once, in first-seen order.
                         var opCTList = TopicText.Split('|', StringSplitOptions.RemoveEmptyEntries)
-                            .GroupBy(p => p.Count()).Select(p => p.FirstOrDefault());
+                            .GroupBy(p => p).Select(p => p.FirstOrDefault());
                         opCTList?.ForEach((p, i) =>
                         {
                             tbContent.Inlines.Add(new Border

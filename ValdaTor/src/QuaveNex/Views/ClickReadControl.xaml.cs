@@ -1456,7 +1456,7 @@ namespace QuaveNex.Views
                     //正常情况下可以结束则播放次数超过设定的值或未开启复读、跟读功能时则统一退出
                     if ((!isReview && ++count < ReadCount) && !isStartReread)
                     {
-                        await Task.Delay(200);
+                        await Task.Delay(Math.Max(ReadInterval * 1000, 200));
                         RectButtonUp(rect, null);
                     }
                     else

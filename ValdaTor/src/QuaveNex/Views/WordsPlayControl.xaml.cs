@@ -398,9 +398,8 @@ namespace QuaveNex.Views
             {
                 if (wordSaveInfo == null)
                 {
-                    // The dialog edits a copy built from the current interval and count. IsUSVoice
-                    // starts false.
-                    wordSaveInfo = new WordsReadSettingSaveInfo() { IsUSVoice = false, ReadInterval = interval, ReadCount = count };
+                    // The dialog edits a copy built from the current voice, interval and count.
+                    wordSaveInfo = new WordsReadSettingSaveInfo() { IsUSVoice = isUS, ReadInterval = interval, ReadCount = count };
                 }
             }
             if (wordSaveInfo != null)
@@ -424,15 +423,16 @@ namespace QuaveNex.Views
         /// <returns></returns>
         private async Task PlayVoice(int type)
         {
-            // type 1 plays the stored word audio and marks the item as playing. type 2 fetches the
-            // sentence pronunciation from the view model. Any other type plays nothing.
+            // type 1 plays the stored word audio in the chosen voice and marks the item as playing.
+            // type 2 fetches the sentence pronunciation from the view model. Any other type plays
+            // nothing.
             if (carList?.SelectedIndex > -1)
             {
                 MemoryStream ms = null;
                 switch (type)
                 {
                     case 1:
-                        ms = new MemoryStream(WordsList[carList.SelectedIndex].UKVoice);
+                        ms = new MemoryStream(isUS ? WordsList[carList.SelectedIndex].USVoice : WordsList[carList.SelectedIndex].UKVoice);
                         WordsList[carList.SelectedIndex].MyVoiceIsPlayFinish = true;
                         WordsList[carList.SelectedIndex].IsPlayWord = true;
                         break;

@@ -950,11 +950,16 @@ namespace ValdaTor.ViewModels
         }
 
         /// <summary>
-        /// After a successful payment the whole page is reloaded so IsWantPay and the per-lesson
-        /// lock flags are recalculated.
+        /// After a successful payment the whole page is reloaded from page 1 so IsWantPay and the
+        /// per-lesson lock flags are recalculated.
         /// </summary>
         public override async void PaySuccessOperate()
         {
+            pageIndex = cmtPageIndex = 1;
+            pageCount = 0;
+            IsAllDataLoaded = IsAllCmtDataLoaded = false;
+            Selections?.Clear();
+            CommentList?.Clear();
             await OnInitialize();
         }
 
@@ -1288,13 +1293,11 @@ namespace ValdaTor.ViewModels
                                     var itemInfoList = new List<ProgramDetailItemInfo>();
                                     foreach (var subItem in item.CourseContentList)
                                     {
-                                        // Unlike type 1, these URLs are not checked for null
-                                        // before StartsWith.
-                                        if (!subItem.PlayUrl.StartsWith("http") && !subItem.PlayUrl.StartsWith("https"))
+                                        if (subItem.PlayUrl != null && !subItem.PlayUrl.StartsWith("http") && !subItem.PlayUrl.StartsWith("https"))
                                         {
                                             subItem.PlayUrl = PlayHost + subItem.PlayUrl?.TrimStart('/');
                                         }
-                                        if (!subItem.Download.StartsWith("http") && !subItem.Download.StartsWith("https"))
+                                        if (subItem.Download != null && !subItem.Download.StartsWith("http") && !subItem.Download.StartsWith("https"))
                                         {
                                             subItem.Download = PlayHost + subItem.Download?.TrimStart('/');
                                         }
@@ -1339,11 +1342,11 @@ namespace ValdaTor.ViewModels
                                     {
                                         item.PlayUrl = item.MiNiPlayUrl;
                                     }
-                                    else if (!item.PlayUrl.StartsWith("http") && !item.PlayUrl.StartsWith("https"))
+                                    else if (item.PlayUrl != null && !item.PlayUrl.StartsWith("http") && !item.PlayUrl.StartsWith("https"))
                                     {
                                         item.PlayUrl = PlayHost + item.PlayUrl?.TrimStart('/');
                                     }
-                                    if (!item.Download.StartsWith("http") && !item.Download.StartsWith("https"))
+                                    if (item.Download != null && !item.Download.StartsWith("http") && !item.Download.StartsWith("https"))
                                     {
                                         item.Download = PlayHost + item.Download?.TrimStart('/');
                                     }

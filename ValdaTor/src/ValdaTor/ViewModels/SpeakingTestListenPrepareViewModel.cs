@@ -400,8 +400,8 @@ namespace ValdaTor.ViewModels
                 foreach (var item in list)
                 {
                     bytes.AddRange(item.AudioData);
-                    return bytes.ToArray();
                 }
+                return bytes.ToArray();
             }
             return null;
         }
