@@ -97,16 +97,17 @@ namespace ValdaTor.Tests
             Assert.Equal(20, paid.CommentList.Count);
         }
 
-        // A boutique course lists a lesson that has no play or download URL beside one that has, in one
-        // level and in two.
+        // A lesson that has no play or download URL is listed beside one that has: on a boutique course in
+        // one level and in two, and on a programme's video page.
         [Fact]
-        public async Task BoutiqueProgramme_LessonWithoutUrlIsListed()
+        public async Task LessonWithoutUrl_IsListedOnCourseAndVideoPages()
         {
             await api.Login();
             var methods = Path.Combine(api.Server.Backend.DataDir, "methods");
             const string lessons = "[ { \"id\": 1, \"title\": \"一\" }, { \"id\": 2, \"title\": \"二\", \"playurl\": \"v/2.mp4\", \"download\": \"v/2.mp4\" } ]";
             File.WriteAllText(Path.Combine(methods, "v9_news_getexcellentnewslist.json"), "{ \"PageCount\": 1, \"Data\": { \"num\": 2, \"list\": " + lessons + " } }");
             File.WriteAllText(Path.Combine(methods, "v9_news_getexcellentnewslisttwo.json"), "{ \"PageCount\": 1, \"Data\": { \"num\": 2, \"doubleList\": [ { \"fid\": 9, \"child_arr\": " + lessons + " } ] } }");
+            File.WriteAllText(Path.Combine(methods, "v9_news_getnewslist.json"), "{ \"PageCount\": 1, \"Data\": { \"num\": 2, \"list\": " + lessons + " } }");
             try
             {
                 var single = new ProgramDetailViewModel { ProgramId = 4712, ProgramDetailType = 2 };
@@ -119,9 +120,13 @@ namespace ValdaTor.Tests
                     Assert.Equal((null, null), (list[0].ItemPlayUrl, list[0].ItemDownloadUrl));
                     Assert.Equal(api.Server.BaseUrl + "v/2.mp4", list[1].ItemPlayUrl);
                 }
+                var video = new MagnanimityVideoViewModel { ProgramId = 4712 };
+                await Record.ExceptionAsync(() => ((IActivate)video).ActivateAsync());
+                Assert.Equal((null, api.Server.BaseUrl + "v/2.mp4"), (video.ResourcePlayList[0].ArticlePlayUrl, video.ResourcePlayList[1].ArticlePlayUrl));
             }
             finally
             {
+                File.Delete(Path.Combine(methods, "v9_news_getnewslist.json"));
                 File.Delete(Path.Combine(methods, "v9_news_getexcellentnewslist.json"));
                 File.Delete(Path.Combine(methods, "v9_news_getexcellentnewslisttwo.json"));
             }

@@ -958,11 +958,11 @@ namespace QuaveNex.ViewModels
 				ResourcePlayList.AddRange(videoResult.Data?.ArticleList?.Select(p =>
 				{
 					var (PlayUrlHost, DownloadUrlHost) = CourseService.ServiceInstance.GetRequestHost();
-					// URLs that are already absolute, type 6 items and type 1 items with switch 0
-					// are used as they are. Everything else gets the host prefixed, e.g.
-					// "/a/b.mp4" becomes host + "a/b.mp4".
-					bool isPlayUrlHttp = p.PlayUrl.StartsWith("http") || p.PlayUrl.StartsWith("https") || p.ArticleType == 6 || (p.ArticleType == 1 && p.ArticleSwitch == 0);
-					bool isDownUrlHttp = p.DownloadUrl.StartsWith("http") || p.DownloadUrl.StartsWith("https") || p.ArticleType == 6 || (p.ArticleType == 1 && p.ArticleSwitch == 0);
+					// Missing URLs, URLs that are already absolute, type 6 items and type 1 items
+					// with switch 0 are used as they are. Everything else gets the host prefixed,
+					// e.g. "/a/b.mp4" becomes host + "a/b.mp4".
+					bool isPlayUrlHttp = p.PlayUrl == null || p.PlayUrl.StartsWith("http") || p.PlayUrl.StartsWith("https") || p.ArticleType == 6 || (p.ArticleType == 1 && p.ArticleSwitch == 0);
+					bool isDownUrlHttp = p.DownloadUrl == null || p.DownloadUrl.StartsWith("http") || p.DownloadUrl.StartsWith("https") || p.ArticleType == 6 || (p.ArticleType == 1 && p.ArticleSwitch == 0);
 					return new ResourceItemInfoEx
 					{
 						ArticleId = p.ArticleId,
@@ -976,7 +976,7 @@ namespace QuaveNex.ViewModels
 						IsWantPay = p.PlayScore > 0,
 						IsPurchased = p.PlayScore == -1,
 						PayPrice = p.PlayScore,
-						IsM3U8Video = p.ArticleType == 6 || new string[] { ".m3u8", ".m3u" }.Contains(Path.GetExtension(p.PlayUrl).ToLower()),
+						IsM3U8Video = p.ArticleType == 6 || new string[] { ".m3u8", ".m3u" }.Contains(Path.GetExtension(p.PlayUrl)?.ToLower()),
 						ArticlePubTime = p.UpDatetime,
 						ProgramId = p.CatId,
 						ProgramName = p.CatName,
